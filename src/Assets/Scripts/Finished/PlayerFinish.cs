@@ -1,0 +1,32 @@
+using UnityEngine;
+
+namespace Assets.Scripts.Finished
+{
+    public class PlayerFinish : MonoBehaviour
+    {
+        private Animator animator;
+
+        private void Start()
+        {
+            animator = GetComponent<Animator>();
+            gameObject.SetActive(false);
+        }
+
+        private void Update()
+        {
+        }
+
+        public void Happy()
+        {
+            gameObject.SetActive(true);
+            animator.SetTrigger("Happy");
+        }
+
+        public void Sad()
+        {
+            gameObject.SetActive(true);
+            animator.SetTrigger("Sad");
+            gameObject.transform.rotation = Quaternion.identity;
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Assets.Scripts.Main.UI
+{
+    /// <summary>
+    /// Handler receiving only the sender.
+    /// </summary>
+    public delegate void TriggeredEventHandler(object sender);
+}

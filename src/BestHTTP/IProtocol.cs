@@ -1,0 +1,11 @@
+namespace BestHTTP
+{
+    /// <summary>
+    /// Protocol layered on a connection, polled for events.
+    /// </summary>
+    public interface IProtocol
+    {
+        bool IsClosed { get; }
+        void HandleEvents();
+    }
+}
