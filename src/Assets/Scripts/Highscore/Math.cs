@@ -1,4 +1,5 @@
 using Assets.Scripts.Highscore.MathTasks;
+using Assets.Scripts.Main;
 using Assets.Scripts.World;
 using UnityEngine;
 

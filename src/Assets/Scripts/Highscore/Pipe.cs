@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using Assets.Scripts.World.LevelController;
+using static Assets.Scripts.World.LevelController;
 using Assets.Scripts.Main;
 using Assets.Scripts.Highscore.MathTasks;
 using UnityEngine;
@@ -323,7 +323,7 @@ namespace Assets.Scripts.Highscore
         public MathTask.TaskType GetRandomTaskType(MathTask.TaskMode taskMode)
         {
             var possibleTaskTypes = GameController.CurrentLevel.TaskTypes;
-            if (taskMode == MathTask.TaskMode.Normal)
+            if (taskMode == MathTask.TaskMode.PipeIsTask)
             {
                 possibleTaskTypes = GameController.CurrentLevel.TaskTypes.Where(t => PossibleTaskTypes.Any(t2 => t2 == t)).ToList();
             }

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Collections;
 using System.Linq;
-using Assets.Scripts.World.LevelController;
+using static Assets.Scripts.World.LevelController;
 using Assets.Scripts.Main;
 using Assets.Scripts.Highscore.MathTasks;
 using UnityEngine;
@@ -183,11 +183,11 @@ namespace Assets.Scripts.Highscore
         }
 
         /// <summary>
-        /// VeryEasy jumps straight to Medium; VeryHard stays as it is.
+        /// Easy jumps straight to Medium; VeryHard stays as it is.
         /// </summary>
         public static void IncreaseDifficult()
         {
-            if (GameController.CurrentLevel.Difficult == DifficultLevel.VeryEasy)
+            if (GameController.CurrentLevel.Difficult == DifficultLevel.Easy)
             {
                 GameController.CurrentLevel.Difficult = DifficultLevel.Medium;
             }
@@ -202,7 +202,7 @@ namespace Assets.Scripts.Highscore
         }
 
         /// <summary>
-        /// Easy and VeryEasy stay as they are.
+        /// Easy stays as it is.
         /// </summary>
         public static void DecreaseDifficult()
         {

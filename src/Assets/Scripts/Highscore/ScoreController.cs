@@ -38,7 +38,7 @@ namespace Assets.Scripts.Highscore
         {
             CurrentScore = CurrentScore + 1;
 
-            Level currentLevel = GameController.CurrentLevel;
+            LevelController.LevelInfo currentLevel = GameController.CurrentLevel;
 
             // The else-if chain assumes the three thresholds differ; with equal values only the
             // first would fire.
@@ -150,7 +150,7 @@ namespace Assets.Scripts.Highscore
         /// </summary>
         private void RefreshDisplay()
         {
-            Level currentLevel = GameController.CurrentLevel;
+            LevelController.LevelInfo currentLevel = GameController.CurrentLevel;
 
             if (!currentLevel.HasBronze && CurrentScore < currentLevel.BronzeScore)
             {

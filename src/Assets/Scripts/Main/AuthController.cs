@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Assets.Scripts.Model;
-using UI.Intro;
 using UnityEngine;
 
 namespace Assets.Scripts.Main

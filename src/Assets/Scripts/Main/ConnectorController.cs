@@ -21,7 +21,7 @@ namespace Assets.Scripts.Main
         Dictionary<string, HTTPRequest> Connections;
         bool _IsConnected;
 
-        string _URL = "https://numbergame.example/api";
+        string _URL => Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "https://numbergame.example/api";
 
         private ConnectorController()
         {

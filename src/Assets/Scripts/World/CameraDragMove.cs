@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using Assets.Scripts.Main;
-using Assets.Scripts.Utilis;
 
 namespace Assets.Scripts.World
 {

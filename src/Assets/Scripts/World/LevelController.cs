@@ -1,6 +1,6 @@
 using Assets.Scripts.Highscore.MathTasks;
 
-using Assets.Scripts.Highscore.Pipe;
+using static Assets.Scripts.Highscore.Pipe;
 using Assets.Scripts.Main;
 using Assets.Scripts.Model;
 using Assets.Scripts.World.Menus;
@@ -717,7 +717,8 @@ namespace Assets.Scripts.World
             Multiplication,
             Division,
             MultiplicationDivision,
-            AdditionSubtractionMultiplicationDivision
+            AdditionSubtractionMultiplicationDivision,
+            Factory
         }
 
         public enum SpeedLevel

@@ -1,6 +1,5 @@
 using Assets.Scripts.Main;
 using Assets.Scripts.World.Menus;
-using Assets.Scripts.World.Shop;
 using UnityEngine;
 
 namespace Assets.Scripts.World

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using static Assets.Scripts.World.LevelController;
-using static MathTask;
+using static Assets.Scripts.Highscore.MathTasks.MathTask;
 
 namespace Assets.Scripts.Highscore.MathTasks
 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using static Assets.Scripts.World.LevelController;
-using static MathTask;
+using static Assets.Scripts.Highscore.MathTasks.MathTask;
 
 namespace Assets.Scripts.Highscore.MathTasks
 {
@@ -66,9 +66,9 @@ namespace Assets.Scripts.Highscore.MathTasks
             for (var i = 0; i < neededButtons - 1; i++)
             {
                 MathTask curTask = null;
-                // Beginners get bare numeric wrong answers; other modes get complete alternative
+                // PipeIsTask gets bare numeric wrong answers; other modes get complete alternative
                 // exercises.
-                if (Mode == TaskMode.Beginner)
+                if (Mode == TaskMode.PipeIsTask)
                 {
                     curTask = GenerateDummyResult(correctTask.Result, mathTaks);
                     _Results.Add(curTask.Result);

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using static Assets.Scripts.World.LevelController;
-using static MathTask;
+using static Assets.Scripts.Highscore.MathTasks.MathTask;
 
 namespace Assets.Scripts.Highscore.MathTasks
 {
@@ -55,7 +55,7 @@ namespace Assets.Scripts.Highscore.MathTasks
             for (var i = 0; i < neededButtons - 1; i++)
             {
                 MathTask curTask = null;
-                if (Mode == TaskMode.Beginner)
+                if (Mode == TaskMode.PipeIsTask)
                 {
                     curTask = this.GenerateDummyResult(correctTask.Result, result);
                 }

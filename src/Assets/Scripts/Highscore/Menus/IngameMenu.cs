@@ -1,5 +1,4 @@
 using Assets.Scripts.Highscore.MathTasks;
-using Assets.Scripts.Highscore.HighscoreTasks;
 using Assets.Scripts.Main.UI;
 using System;
 using System.Collections;

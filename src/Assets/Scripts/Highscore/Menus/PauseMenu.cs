@@ -1,8 +1,5 @@
-using Assets.Scripts.GameObjects;
-using Assets.Scripts.Highscore.HighscoreTasks;
 using Assets.Scripts.Main;
 using Assets.Scripts.Main.UI;
-using Assets.Scripts.Sound;
 using Assets.Scripts.World;
 using System;
 using System.Collections;

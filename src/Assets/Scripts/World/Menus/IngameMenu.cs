@@ -1,6 +1,5 @@
 using Assets.Scripts.Main;
 using Assets.Scripts.Main.UI;
-using Assets.Scripts.Main.Analytics;
 using UnityEngine;
 using UnityEngine.UI;
 
