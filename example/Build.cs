@@ -14,11 +14,7 @@ namespace Example
     public static class Build
     {
         static readonly List<KeyValuePair<GameObject, bool>> _Roots = new List<KeyValuePair<GameObject, bool>>();
-
-        /// <summary>
-        /// Ends of text edits (the inspector's "end edit" wiring); the type command calls them.
-        /// </summary>
-        public static readonly Dictionary<InputField, Action> EndEdit = new Dictionary<InputField, Action>();
+        static readonly List<GameObject> _Hidden = new List<GameObject>();
 
         /// <summary>
         /// A new object under parent, or a scene root that wakes with Wake; inactive when active is false.
@@ -50,6 +46,21 @@ namespace Example
             {
                 root.Key.SetActive(root.Value);
             }
+            foreach (var hidden in _Hidden)
+            {
+                hidden.SetActive(false);
+            }
+            _Hidden.Clear();
+        }
+
+        /// <summary>
+        /// Wakes with the scene and is hidden then, like a menu saved open in the scene and closed
+        /// when it loads.
+        /// </summary>
+        public static GameObject WakeHidden(this GameObject go)
+        {
+            _Hidden.Add(go);
+            return go;
         }
 
         public static GameObject With<T>(this GameObject go, Action<T> set = null) where T : Component
@@ -80,15 +91,11 @@ namespace Example
             return go;
         }
 
-        /// <summary>
-        /// A box collider of the given size, around the object or offset from it.
-        /// </summary>
-        public static GameObject Box(this GameObject go, float width, float height, bool trigger = false, float x = 0, float y = 0)
+        public static GameObject Box(this GameObject go, float width, float height, bool trigger = false)
         {
             return go.With<BoxCollider2D>(b =>
             {
                 b.size = new Vector2(width, height);
-                b.offset = new Vector2(x, y);
                 b.isTrigger = trigger;
             });
         }
@@ -114,36 +121,21 @@ namespace Example
         }
 
         /// <summary>
-        /// A button with its image and, when given, a label and a click listener.
+        /// A button with its image and, when given, a label and a click listener. A listener on a
+        /// component's method moves to the copy when a prefab is cloned, as stored button calls do.
         /// </summary>
-        public static Button Btn(string name, GameObject parent, UnityAction click = null, string label = null, string key = null, bool active = true)
+        public static Button Btn(string name, GameObject parent, UnityAction click = null, string label = null)
         {
-            var go = Obj(name, parent, active).With<RectTransform>();
+            var go = Obj(name, parent).With<RectTransform>().With<Image>();
             var button = go.AddComponent<Button>();
-            button.image = go.AddComponent<Image>();
-            if (label != null || key != null)
+            if (label != null)
             {
-                Txt("Label", go, label ?? "", key);
+                Txt("Label", go, label);
             }
             if (click != null)
             {
                 button.onClick.AddListener(click);
             }
-            return button;
-        }
-
-        /// <summary>
-        /// A button whose click calls a public method of a component, bound when the button wakes:
-        /// a prefab's clone calls its own copy (as the engine's stored button calls do).
-        /// </summary>
-        public static Button Call(string name, GameObject parent, Component target, string method, string label = null)
-        {
-            var button = Btn(name, parent, null, label);
-            button.gameObject.With<ClickCall>(c =>
-            {
-                c.Target = target;
-                c.Method = method;
-            });
             return button;
         }
 
@@ -157,7 +149,7 @@ namespace Example
             Txt("Text", go);
             if (endEdit != null)
             {
-                EndEdit[field] = () => endEdit(field);
+                go.AddComponent<EndEdit>().Done = () => endEdit(field);
             }
             return field;
         }
@@ -172,18 +164,10 @@ namespace Example
     }
 
     /// <summary>
-    /// Binds its button to Target's public method named Method when it wakes.
+    /// The input field's "end edit" call as a scene wires it; the type command makes it.
     /// </summary>
-    public class ClickCall : MonoBehaviour
+    public class EndEdit : MonoBehaviour
     {
-        public Component Target;
-        public string Method;
-
-        void Awake()
-        {
-            var target = Target;
-            var method = target.GetType().GetMethod(Method, Type.EmptyTypes);
-            GetComponent<Button>().onClick.AddListener(() => method.Invoke(target, null));
-        }
+        public Action Done;
     }
 }

@@ -33,10 +33,13 @@ namespace Example
         }
 
         /// <summary>
-        /// Loads the first scene; MainController moves on to the World scene after a few frames.
+        /// A fresh start: clears the engine and loads the first scene, from which MainController
+        /// moves on to the World scene within the first second.
         /// </summary>
         public static void StartGame()
         {
+            EngineHost.Reset();
+            IntroController.Done = false;
             SceneManager.LoadScene("Start");
         }
 

@@ -27,16 +27,16 @@ namespace Example
             foreach (var world in WorldNames)
             {
                 var level = EngineHost.CreatePrefab("Prefab/Game/Levels/" + world + "/Level");
-                // The ground the bird hits when it sinks too low.
-                Obj("Ground", level).At(0, -9.5f).Box(400, 1);
+                // The ground below y -9: deep, so that a bird sinking into it stays in touch.
+                Obj("Ground", level).At(0, -29).Box(400, 40);
                 Pipes(EngineHost.CreatePrefab("Prefab/Game/Levels/" + world + "/Pipes"));
             }
 
-            Bullet = EngineHost.CreatePrefab("Prefab/Game/Shot").Tag("Shot").Box(0.4f, 0.4f).AddComponent<Shot>();
+            // A body, so that it collides; it moves by itself, without gravity.
+            Bullet = EngineHost.CreatePrefab("Prefab/Game/Shot").Tag("Shot").Box(0.4f, 0.4f).With<Rigidbody2D>(b => b.gravityScale = 0).AddComponent<Shot>();
             FriendRowPrefab = FriendRow(EngineHost.CreatePrefab("Prefab/World/FriendEntry"));
             UserRowPrefab = UserRow(EngineHost.CreatePrefab("Prefab/World/UserEntry"));
-            var avatar = EngineHost.CreatePrefab("Prefab/World/AvatarEntry").With<RectTransform>();
-            avatar.AddComponent<Button>().image = avatar.AddComponent<Image>();
+            var avatar = EngineHost.CreatePrefab("Prefab/World/AvatarEntry").With<RectTransform>().With<Image>().With<Button>();
             avatar.With<AvatarEntry>(a =>
             {
                 a.Locked = Img("Locked", avatar).gameObject;
@@ -65,19 +65,19 @@ namespace Example
         /// </summary>
         static void Pipes(GameObject root)
         {
-            Pipe(root, Pipe.TypeOfPipe.PipeOne, 0f);
-            Pipe(root, Pipe.TypeOfPipe.PipeTwo, 0.9f, -0.9f);
-            Pipe(root, Pipe.TypeOfPipe.PipeThree, 1.8f, 0f, -1.8f);
-            Pipe(root, Pipe.TypeOfPipe.PipeOneX, 0f);
-            Pipe(root, Pipe.TypeOfPipe.PipeOneXL, 0f);
+            OnePipe(root, Pipe.TypeOfPipe.PipeOne, 0f);
+            OnePipe(root, Pipe.TypeOfPipe.PipeTwo, 0.9f, -0.9f);
+            OnePipe(root, Pipe.TypeOfPipe.PipeThree, 1.8f, 0f, -1.8f);
+            OnePipe(root, Pipe.TypeOfPipe.PipeOneX, 0f);
+            OnePipe(root, Pipe.TypeOfPipe.PipeOneXL, 0f);
         }
 
-        static void Pipe(GameObject root, Pipe.TypeOfPipe type, params float[] maths)
+        static void OnePipe(GameObject root, Pipe.TypeOfPipe type, params float[] maths)
         {
             var pipe = Obj(type.ToString(), root).Tag(type.ToString()).Box(1.6f, 60, true).With<Pipe>(p => p.PipeType = type);
             foreach (var y in maths)
             {
-                var math = Obj("Math", pipe).At(0, y).Tag("Math").Box(1.6f, 1.6f).With<Animator>().With<Math>();
+                var math = Obj("Math", pipe).At(0, y).Tag("Math").Box(1.6f, 1.7f).With<Animator>().With<Math>();
                 Obj("Text", math).With<TextMesh>().With<MeshRenderer>();
             }
             // Solid parts from the outer tasks' edges up and down.
@@ -95,9 +95,9 @@ namespace Example
             entry.BronzeMedals = Txt("BronzeMedals", entry.Medals);
             entry.SilverMedals = Txt("SilverMedals", entry.Medals);
             entry.GoldMedals = Txt("GoldMedals", entry.Medals);
-            Call("Unfriend", entry.Medals, entry, nameof(Assets.Scripts.World.FriendEntry.Unfriend), "Unfriend");
+            Btn("Unfriend", entry.Medals, entry.Unfriend, "Unfriend");
             entry.Confirm = Obj("Confirm", row);
-            Call("Accept", entry.Confirm, entry, nameof(Assets.Scripts.World.FriendEntry.Accept), "Accept");
+            Btn("Accept", entry.Confirm, entry.Accept, "Accept");
             return row.transform;
         }
 
@@ -107,8 +107,8 @@ namespace Example
             entry.PlayerText = Txt("Player", row);
             entry.Avatar = Img("Avatar", row);
             entry.Pending = Txt("Pending", row, "Invited").gameObject;
-            entry.SendFriendRequestButton = Call("SendRequest", row, entry, nameof(Assets.Scripts.World.UserEntry.FriendRequest), "Add").gameObject;
-            entry.AbortFriendRequestButton = Call("AbortRequest", row, entry, nameof(Assets.Scripts.World.UserEntry.AbortRequest), "Cancel").gameObject;
+            entry.SendFriendRequestButton = Btn("SendRequest", row, entry.FriendRequest, "Add").gameObject;
+            entry.AbortFriendRequestButton = Btn("AbortRequest", row, entry.AbortRequest, "Cancel").gameObject;
             return row.transform;
         }
     }

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Globalization;
 using System.Linq;
+using System.Threading;
 using Assets.Scripts.Highscore;
 using Assets.Scripts.Main;
 using Assets.Scripts.Main.UI;
@@ -22,7 +24,7 @@ namespace Example
 
         public static int Main(string[] args)
         {
-            SaveGameController.DataPath = Environment.GetEnvironmentVariable("GAME_DATA") ?? SaveGameController.DataPath;
+            SaveGameController.DataPath = Environment.GetEnvironmentVariable("GAME_DATA");
             for (var i = 0; i + 1 < args.Length; i += 2)
             {
                 switch (args[i])
@@ -40,7 +42,7 @@ namespace Example
             Host.StartGame();
             Console.WriteLine(Help);
             string line;
-            while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null)
+            while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null && line.Trim() != "quit")
             {
                 if (Console.IsInputRedirected && line.Trim().Length > 0)
                 {
@@ -48,42 +50,50 @@ namespace Example
                 }
                 try
                 {
-                    if (!Command(line.Trim()))
-                    {
-                        break;
-                    }
+                    Command(line.Trim());
+                }
+                catch (Exception e) when (e is ArgumentException || e is FormatException)
+                {
+                    Console.WriteLine("error: " + e.Message);
                 }
                 catch (Exception e)
                 {
-                    Console.WriteLine("error: " + e);
+                    // A button's listener failed, as the engine would log it.
+                    EngineHost.Log("[Error] " + e);
                 }
             }
+            // The game ends: every object is destroyed and saves what it saves then.
+            EngineHost.Reset();
             return 0;
         }
 
-        /// <summary>
-        /// Runs one command; false ends the session.
-        /// </summary>
-        static bool Command(string line)
+        static void Command(string line)
         {
             var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-            if (words.Length == 0 || words[0].StartsWith("#"))
+            var command = words.Length == 0 || words[0].StartsWith("#") ? "" : words[0];
+            if (words.Length < (command == "show" || command == "tap" || command == "" ? 1 : 2))
             {
-                return true;
+                Console.WriteLine(Help);
+                return;
             }
-            switch (words[0])
+            switch (command)
             {
+                case "":
+                    return;
                 case "wait":
-                    Host.Run(Number(words[1]));
-                    return true;
+                    Run(Number(words[1]));
+                    return;
                 case "tap":
                     Touch(0, Position(words, 1));
-                    return true;
+                    return;
                 case "hold":
                     Touch(Number(words[1]), Position(words, 2));
-                    return true;
+                    return;
+                case "show":
+                    Show();
+                    return;
                 case "key":
-                    EngineHost.PressKey(KeyCode.Escape);
+                    EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
                     break;
                 case "click":
                     Find<Button>(words[1]).onClick.Invoke();
@@ -91,26 +101,39 @@ namespace Example
                 case "type":
                     var field = Find<InputField>(words[1]);
                     field.text = line.Substring(line.IndexOf(words[1], 4) + words[1].Length).Trim();
-                    Action endEdit;
-                    if (Build.EndEdit.TryGetValue(field, out endEdit))
+                    var endEdit = field.GetComponent<EndEdit>();
+                    if (endEdit != null)
                     {
-                        endEdit();
+                        endEdit.Done();
                     }
                     break;
                 case "open":
                     ShareController.OnDeepLinkActivated(words[1]);
                     break;
-                case "show":
-                    Show();
-                    return true;
-                case "quit":
-                    return false;
                 default:
                     Console.WriteLine(Help);
-                    return true;
+                    return;
             }
-            EngineHost.Frame(Host.FrameTime);
-            return true;
+            // The input's effects show from the next frame on.
+            Run(Host.FrameTime);
+        }
+
+        /// <summary>
+        /// Runs frames for the given time in step with the clock, as the game plays: the server's
+        /// answers come while the frames run.
+        /// </summary>
+        static void Run(float seconds)
+        {
+            var clock = Stopwatch.StartNew();
+            for (var frame = 1; frame <= System.Math.Round(seconds / Host.FrameTime); frame++)
+            {
+                EngineHost.Frame(Host.FrameTime);
+                var ahead = frame * Host.FrameTime - clock.Elapsed.TotalSeconds;
+                if (ahead > 0)
+                {
+                    Thread.Sleep(TimeSpan.FromSeconds(ahead));
+                }
+            }
         }
 
         static float Number(string word)
@@ -131,22 +154,14 @@ namespace Example
         }
 
         /// <summary>
-        /// A touch (and the mouse) down for the given time, at least one frame, then up.
+        /// A touch down for the given time (at least one frame; it stays still meanwhile), then up.
         /// </summary>
         static void Touch(float seconds, Vector2 position)
         {
-            var phase = TouchPhase.Began;
-            for (var frames = Math.Max(1, (int)Math.Round(seconds / Host.FrameTime)); frames > 0; frames--)
-            {
-                EngineHost.SetTouches(new Touch { position = position, phase = phase });
-                EngineHost.SetMouse(position, true);
-                EngineHost.Frame(Host.FrameTime);
-                phase = TouchPhase.Moved;
-            }
+            EngineHost.SetTouches(new Touch { position = position, phase = TouchPhase.Began });
+            Run(System.Math.Max(seconds, Host.FrameTime));
             EngineHost.SetTouches(new Touch { position = position, phase = TouchPhase.Ended });
-            EngineHost.SetMouse(position, false);
-            EngineHost.Frame(Host.FrameTime);
-            EngineHost.SetTouches();
+            Run(Host.FrameTime);
         }
 
         /// <summary>
@@ -190,61 +205,76 @@ namespace Example
         }
 
         /// <summary>
-        /// Prints the screen: scene, open menus, texts, inputs, buttons, levels or pipes and answers.
+        /// Prints the screen: scene, open menus, texts, inputs, buttons, images, the answer buttons,
+        /// the levels or the bird and the pipes with their tasks.
         /// </summary>
         static void Show()
         {
             Console.WriteLine("scene: " + SceneManager.GetActiveScene().name);
-            Console.WriteLine("menus: " + string.Join(", ", Shown<Menu>().Where(m => m.transform.parent != null).Select(m => m.name)));
-            foreach (var text in Shown<Text>().Where(t => !string.IsNullOrEmpty(t.text) && t.name != "Label" && t.GetComponentInParent<InputField>() == null && t.GetComponentInParent<MathButton>() == null))
+            Line("menus", Shown<Menu>().Where(m => m.transform.parent != null).Select(m => m.name));
+            var texts = Shown<Text>().Where(t => t.text != "" && t.name != "Label" && t.GetComponentInParent<InputField>() == null && t.GetComponentInParent<MathButton>() == null).ToList();
+            foreach (var text in texts)
             {
-                Console.WriteLine("  " + text.name + ": " + text.text.Replace("\n", " / "));
+                // A name that several texts share gets its parent's name in front.
+                var name = texts.Count(t => t.name == text.name) > 1 ? text.transform.parent.name + "/" + text.name : text.name;
+                Console.WriteLine("  " + name + ": " + text.text.Replace("\n", " / "));
             }
             foreach (var input in Shown<InputField>())
             {
                 Console.WriteLine("  " + input.name + " [" + input.text + "]");
             }
 
-            var names = new Dictionary<string, int>();
-            var buttons = new List<string>();
-            foreach (var button in Shown<Button>().Where(b => b.GetComponent<MathButton>() == null))
+            // A name that several buttons share gets its number: Name#2, Name#3, ...
+            var seen = new List<string>();
+            Line("buttons", Shown<Button>().Where(b => b.GetComponent<MathButton>() == null).Select(b =>
             {
-                int count;
-                names[button.name] = count = names.TryGetValue(button.name, out count) ? count + 1 : 1;
-                var label = button.GetComponentInChildren<Text>();
-                var sprite = button.image != null ? button.image.sprite : null;
-                buttons.Add(button.name + (count > 1 ? "#" + count : "")
-                    + (label != null && label.text != button.name && label.text != "" ? " \"" + label.text + "\"" : "")
-                    + (label == null && sprite != null ? " [" + sprite.name + "]" : ""));
-            }
-            Console.WriteLine("buttons: " + string.Join(", ", buttons));
+                seen.Add(b.name);
+                var count = seen.Count(n => n == b.name);
+                var label = b.GetComponentInChildren<Text>();
+                return Describe(b.image, b.name + (count > 1 ? "#" + count : "") + (label != null && label.text != "" && label.text != b.name ? " \"" + label.text + "\"" : ""));
+            }));
+            Line("images", Shown<Image>().Where(i => i.GetComponentInParent<Selectable>() == null).Select(i => Describe(i, i.name)));
+            Line("answers", Shown<MathButton>().Select(m => m.name + " \"" + m.GetComponentInChildren<Text>().text + "\""));
 
-            foreach (var level in Shown<LevelController>())
+            foreach (var level in Shown<LevelController>().Where(l => l.IsUnlocked))
             {
-                var medals = level.GetComponentsInChildren<Medal>().Select(m => m.name);
-                Console.WriteLine("  level " + level.name + " at " + Point(level.transform.position) + (level.IsUnlocked ? " open" : " locked")
-                    + ", score " + level.Score + (medals.Any() ? ", " + string.Join(" ", medals) : ""));
+                Console.WriteLine("  level " + level.name + " at " + Point(level.transform.position) + ", score " + level.Score
+                    + string.Concat(level.GetComponentsInChildren<Medal>().Select(m => ", " + m.name)));
             }
-            var bird = Shown<Player>().FirstOrDefault();
-            if (bird != null)
+            Line("locked levels", Shown<LevelController>().Where(l => !l.IsUnlocked).Select(l => l.name));
+            foreach (var bird in Shown<Player>())
             {
-                Console.WriteLine("  bird at " + Point(bird.transform.position));
+                Console.WriteLine("  bird at " + Point(bird.transform.position) + ", lives " + Shown<Live>().Sum(l => l.Lives.Count(life => life.activeSelf)));
             }
             foreach (var pipe in Shown<Pipe>().OrderBy(p => p.transform.position.x))
             {
-                Console.WriteLine("  pipe " + pipe.name + " at x " + pipe.transform.position.x.ToString("0.0", CultureInfo.InvariantCulture) + ": "
-                    + string.Join(" | ", pipe.Maths.Select(m => m.GetComponentInChildren<TextMesh>()).Select(t => t == null ? "(solved)" : t.text.Replace("\n", " ") + " at y " + t.transform.position.y.ToString("0.0", CultureInfo.InvariantCulture))));
+                Console.WriteLine("  pipe " + pipe.tag + " at x " + Format(pipe.transform.position.x) + ": " + string.Join(" | ", pipe.Maths.Select(m =>
+                    (m.GetComponentInChildren<TextMesh>() == null ? "(solved)" : m.GetComponentInChildren<TextMesh>().text.Replace("\n", " ")) + " at y " + Format(m.transform.position.y))));
             }
-            var answers = Shown<MathButton>().Select(m => m.name + " \"" + m.GetComponentInChildren<Text>().text.Replace("\n", " ") + "\"");
-            if (answers.Any())
+        }
+
+        static void Line(string title, IEnumerable<string> items)
+        {
+            var list = items.ToList();
+            if (list.Count > 0)
             {
-                Console.WriteLine("answers: " + string.Join(", ", answers));
+                Console.WriteLine(title + ": " + string.Join(", ", list));
             }
+        }
+
+        static string Describe(Image image, string name)
+        {
+            return name + (image != null && image.sprite != null ? " [" + image.sprite.name + "]" : "") + (image != null && image.color.a < 1 ? " (faded)" : "");
         }
 
         static string Point(Vector3 p)
         {
-            return string.Format(CultureInfo.InvariantCulture, "{0:0.0} {1:0.0}", p.x, p.y);
+            return Format(p.x) + " " + Format(p.y);
+        }
+
+        static string Format(float value)
+        {
+            return value.ToString("0.0", CultureInfo.InvariantCulture);
         }
     }
 }

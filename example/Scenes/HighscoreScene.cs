@@ -5,6 +5,7 @@ using Assets.Scripts.Highscore.Menus;
 using Assets.Scripts.World;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using static Example.Build;
 
 namespace Example.Scenes
@@ -22,7 +23,7 @@ namespace Example.Scenes
                 c.orthographic = true;
                 c.orthographicSize = 10;
             });
-            Obj("EventSystem").With<EventSystem>(e => EventSystem.current = e);
+            Obj("EventSystem").With<EventSystem>();
             Obj("MathTasksController").With<MathTasksController>();
             Obj("PipeController").With<PipeController>();
             Obj("Confetti").With<ParticleSystem>().With<ConfettiController>(out var confetti);
@@ -45,24 +46,28 @@ namespace Example.Scenes
                 m.SpeedUpMessage = Txt("SpeedUpMessage", messages, "Speed up!").gameObject;
             });
             var countDown = Txt("CountDown", hud, "", null, false).gameObject.AddComponent<CountDown>();
-            Menus(ui, game);
+            var close = Menus(ui, game);
 
-            var bird = Obj("Player").At(-14.18f, 0).Box(0.8f, 0.6f).With<Rigidbody2D>().With<SpriteRenderer>().With<Animator>();
+            var bird = Obj("Player").At(-14.18f, 0).Box(0.8f, 0.5f).With<Rigidbody2D>().With<SpriteRenderer>().With<Animator>();
             bird.With<SpriteSheetAnimator>(out var skin).With<Player>(p =>
             {
                 p.SpriteSheet = skin;
                 p.BulletPrefab = Prefabs.Bullet;
             });
-            Obj("PipeLooper").At(-22, 0).Box(1, 100, true).With<PipeLooper>();
+            // A still body, so that the pipes' trigger boxes meet it.
+            Obj("PipeLooper").At(-22, 0).Box(1, 100, true).With<Rigidbody2D>(b => b.isKinematic = true).With<PipeLooper>();
             Obj("PlayController").With<PlayController>(p =>
             {
                 p.CountDown = countDown;
-                p.CloseInGameMenu = ui.transform.Find("CloseInGameMenu").GetComponent<CloseInGameMenu>();
+                p.CloseInGameMenu = close;
                 p.Confetti = confetti;
             });
         }
 
-        static void Menus(GameObject ui, GameUIController game)
+        /// <summary>
+        /// The menus of GameUIController; returns the one escape opens.
+        /// </summary>
+        static CloseInGameMenu Menus(GameObject ui, GameUIController game)
         {
             var ingame = Obj("IngameMenu", ui, false).With<IngameMenu>(out var i);
             i.MathButtons = new List<MathButton>();
@@ -73,8 +78,9 @@ namespace Example.Scenes
             var diamond = Obj("DiamondMessage", ingame, false).With<ProductMessage>(out var product);
             product.AmountText = Txt("Amount", diamond);
             i.ProductMessage = product;
-            i.InfoMessage = Obj("LevelUnlocked", ingame, false).With<InfoMessageMenu>().GetComponent<InfoMessageMenu>();
-            Txt("Text", i.InfoMessage.gameObject, "", "t_pause_info_won");
+            var unlocked = Obj("LevelUnlocked", ingame, false).With<InfoMessageMenu>(out var info);
+            Txt("Text", unlocked, "", "t_pause_info_won");
+            i.InfoMessage = info;
             game.IngameMenu = ingame;
 
             var start = Obj("StartMenu", ui, false).With<StartMenu>();
@@ -94,15 +100,16 @@ namespace Example.Scenes
             s.ConnectionFailMenu = f;
             Btn("ShopClose", shop, s.Close, "Close");
 
-            var pause = Obj("PauseMenu", ui, false).With<PauseMenu>(out var p);
+            // Its Open reads what its Awake found before it shows itself, so it wakes with the scene.
+            var pause = Obj("PauseMenu", ui).WakeHidden().With<PauseMenu>(out var p);
             p.HighScoreContent = Obj("HighScoreContent", pause);
             p.CurrentScore = Obj("CurrentScore", p.HighScoreContent);
             Txt("Text", p.CurrentScore);
             p.BestScore = Obj("BestScore", p.HighScoreContent);
             Txt("Text", p.BestScore);
-            p.Bronze = Img("Bronze", pause).gameObject;
-            p.Silver = Img("Silver", pause).gameObject;
-            p.Gold = Img("Gold", pause).gameObject;
+            p.Bronze = Dim(Img("Bronze", pause));
+            p.Silver = Dim(Img("Silver", pause));
+            p.Gold = Dim(Img("Gold", pause));
             p.Respan = Btn("Revive", pause, () => p.SaveMe(), "Revive for diamonds").gameObject;
             p.DiamondAmount = Txt("DiamondAmount", p.Respan);
             p.RespanFree = Btn("ReviveFree", pause, p.SaveMeFree, "Revive free (video)").gameObject;
@@ -121,6 +128,16 @@ namespace Example.Scenes
             Txt("Title", close, "Leave the level?");
             Btn("Resume", close, c.Close, "Resume");
             Btn("BackToWorld", close, c.BackToWorld, "Back to the world");
+            return c;
+        }
+
+        /// <summary>
+        /// A medal not reached yet: faint until the pause menu's count-up passes it.
+        /// </summary>
+        static GameObject Dim(Image medal)
+        {
+            medal.color = new Color { a = 0.4f };
+            return medal.gameObject;
         }
     }
 }

@@ -17,7 +17,7 @@ using static Example.Build;
 namespace Example.Scenes
 {
     /// <summary>
-    /// "World": the map with the levels of three worlds, the bird, the camera and the menus of
+    /// "World": the map with the levels of four worlds, the bird, the camera and the menus of
     /// UIController, their buttons calling the menus' methods.
     /// </summary>
     public static class WorldScene
@@ -37,34 +37,39 @@ namespace Example.Scenes
         }
 
         /// <summary>
-        /// Levels 1-9 teach one task type each: (types, modes, pipes that can carry them).
+        /// Levels 1-9 teach one task type each: (types, modes, pipes that can carry them). Level 9
+        /// runs through a times table where the world has one, else mixes the pipes.
         /// </summary>
-        static (MathTask.TaskType[], MathTask.TaskMode[], Pipe.TypeOfPipe[]) Kind(int n)
+        static (MathTask.TaskType[], MathTask.TaskMode[], Pipe.TypeOfPipe[]) Kind(LevelController.TypeOfWorld world, int n)
         {
             switch (n)
             {
                 case 1: return (new[] { Normal }, new[] { PipeIsTask }, new[] { PipeOne });
                 case 2: return (new[] { Questionmark }, new[] { PipeIsTask }, new[] { PipeOneX });
-                case 3: return (new[] { Operator }, new[] { ButtonIsTask }, new[] { PipeOne });
+                case 3: return (new[] { Operator }, new[] { PipeIsTask }, new[] { PipeOneX, PipeOneXL });
                 case 4: return (new[] { Greatest }, new[] { PipeIsTask }, new[] { PipeTwo });
                 case 5: return (new[] { Smallest }, new[] { PipeIsTask }, new[] { PipeThree });
                 case 6: return (new[] { SameResult }, new[] { PipeIsTask, ButtonIsTask }, new[] { PipeOne, PipeTwo });
                 case 7: return (new[] { CorrectOrWrong }, new[] { PipeIsTask }, new[] { PipeOneX, PipeOneXL });
                 case 8: return (new[] { LastResult }, new[] { ButtonIsTask }, new[] { PipeTwo });
-                default: return (new[] { Run }, new[] { ButtonIsTask }, new[] { PipeThree });
             }
+            return world == Multiplication
+                ? (new[] { Run }, new[] { ButtonIsTask }, new[] { PipeThree })
+                : (new[] { Normal }, new[] { PipeIsTask, ButtonIsTask }, new[] { PipeOne, PipeTwo, PipeThree });
         }
 
         /// <summary>
-        /// Addition 1-9 (level 1 open), Subtraction 1-8 after Addition 2, and the combined world
-        /// after Addition 9 and Subtraction 8; each level needs bronze on the one before.
+        /// Addition 1-9 (level 1 open), Subtraction 1-8 after Addition 2, the combined world after
+        /// Addition 9 and Subtraction 8, Multiplication after it; each level needs bronze on the one
+        /// before.
         /// </summary>
         static void Levels()
         {
             var levels = Obj("Levels").With<LevelsController>();
             World(levels, Addition, 9, Addition, 0, -28, -6);
             World(levels, Subtraction, 8, Addition, 2, -28, 6);
-            World(levels, AdditionSubtraction, 3, Addition, 9, 12, 0);
+            World(levels, AdditionSubtraction, 3, Addition, 9, 6, 0);
+            World(levels, Multiplication, 9, AdditionSubtraction, 3, -28, 11);
         }
 
         static void World(GameObject levels, LevelController.TypeOfWorld world, int count, LevelController.TypeOfWorld firstNeedsWorld, int firstNeedsLevel, float x, float y)
@@ -72,8 +77,7 @@ namespace Example.Scenes
             Txt(world + "Sign", levels, "", "t_" + world).gameObject.At(x, y + 2.5f);
             for (var n = 1; n <= count; n++)
             {
-                var (types, modes, pipes) = Kind(n);
-                var bronze = n + 2;
+                var (types, modes, pipes) = Kind(world, n);
                 var level = Obj(world.ToString() + n, levels).At(x + 3.5f * (n - 1), y + (n % 2 == 0 ? 1.5f : 0)).With<SpriteRenderer>().Box(1.5f, 1.5f);
                 level.With<LevelController>(l =>
                 {
@@ -82,9 +86,9 @@ namespace Example.Scenes
                     l.IsUnlocked = world == Addition && n == 1;
                     l.NeededLevelWorldToUnlock = n == 1 ? firstNeedsWorld : world;
                     l.NeededLevelToUnlock = n == 1 ? firstNeedsLevel : n - 1;
-                    l.BronzeScore = bronze;
-                    l.SilverScore = bronze * 2;
-                    l.GoldScore = bronze * 3;
+                    l.BronzeScore = n;
+                    l.SilverScore = n * 2;
+                    l.GoldScore = n * 3;
                     l.TaskTypes = types.ToList();
                     l.TaskModes = modes.ToList();
                     l.PossiblePipes = pipes.ToList();
@@ -110,7 +114,7 @@ namespace Example.Scenes
             Btn("Settings", c.IngameMenu, c.ShowSettingMenuExternal, "Settings");
             Btn("Shop", c.IngameMenu, c.ShowShopMenuExternal, "Shop");
             var user = Btn("UserInfoButton", c.IngameMenu, c.ShowUserMenuExternal, "Profile").gameObject;
-            user.With<UserInfoButton>(u => u.NotificationIcon = Img("NotificationIcon", user, false).gameObject);
+            user.With<UserInfoButton>(u => u.NotificationIcon = Img("NotificationIcon", c.IngameMenu, false).gameObject);
             c.UserInfoButton = user;
             foreach (var type in new[] { AmountInfo.Type.Diamond, AmountInfo.Type.Bronze, AmountInfo.Type.Silver, AmountInfo.Type.Gold })
             {

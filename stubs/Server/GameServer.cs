@@ -76,38 +76,37 @@ namespace Server
             _Listener.Close();
         }
 
-        async Task Listen()
+        void Listen()
         {
             while (_Listener.IsListening)
             {
-                HttpListenerContext context;
                 try
                 {
-                    context = await _Listener.GetContextAsync();
+                    var context = _Listener.GetContext();
+                    int status;
+                    string answer = null;
+                    lock (_Lock)
+                    {
+                        try
+                        {
+                            status = Handle(context.Request, out answer);
+                        }
+                        catch (JsonException)
+                        {
+                            status = 400;
+                        }
+                    }
+                    var bytes = Encoding.UTF8.GetBytes(answer ?? "");
+                    context.Response.StatusCode = status;
+                    context.Response.ContentType = "application/json";
+                    context.Response.ContentLength64 = bytes.Length;
+                    context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                    context.Response.Close();
                 }
                 catch (Exception)
                 {
-                    return;
+                    // A request the listener already refused (e.g. 411) or a stopped listener.
                 }
-                int status;
-                string answer = null;
-                lock (_Lock)
-                {
-                    try
-                    {
-                        status = Handle(context.Request, out answer);
-                    }
-                    catch (JsonException)
-                    {
-                        status = 400;
-                    }
-                }
-                var bytes = Encoding.UTF8.GetBytes(answer ?? "");
-                context.Response.StatusCode = status;
-                context.Response.ContentType = "application/json";
-                context.Response.ContentLength64 = bytes.Length;
-                context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                context.Response.Close();
             }
         }
 

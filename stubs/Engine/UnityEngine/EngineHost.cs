@@ -118,10 +118,17 @@ namespace UnityEngine
             Input._MouseDown = buttonDown;
         }
 
-        /// <summary>The touches from the next frame on; after each frame ended/cancelled ones go and the others become Stationary.</summary>
+        /// <summary>
+        /// The touches from the next frame on; after each frame ended/cancelled ones go and the others
+        /// become Stationary. The first touch also drives the mouse, as the engine simulates it.
+        /// </summary>
         public static void SetTouches(params Touch[] touches)
         {
             Input._Touches = touches.ToArray();
+            if (touches.Length > 0)
+            {
+                SetMouse(touches[0].position, touches[0].phase != TouchPhase.Ended && touches[0].phase != TouchPhase.Canceled);
+            }
         }
 
         /// <summary>GetKeyDown(key) is true during the next frame only.</summary>

@@ -21,12 +21,12 @@ namespace UnityEngine
 
         public string name
         {
-            get { return this is Component component ? component.gameObject._Name : _Name; }
+            get { return this is Component component ? component._GameObject?._Name : _Name; }
             set
             {
                 if (this is Component component)
                 {
-                    component.gameObject._Name = value;
+                    component._GameObject._Name = value;
                 }
                 else
                 {
@@ -293,6 +293,8 @@ namespace UnityEngine
 
         public T GetComponent<T>() => _GameObject.GetComponent<T>();
         public T GetComponentInChildren<T>() => _GameObject.GetComponentInChildren<T>();
+
+        public T GetComponentInChildren<T>(bool includeInactive) => _GameObject.GetComponentInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => _GameObject.GetComponentInParent<T>();
         public T[] GetComponentsInChildren<T>() => _GameObject.GetComponentsInChildren<T>();
     }

@@ -24,7 +24,7 @@ namespace UnityEngine
         public float mass { get; set; } = 1f;
         public bool freezeRotation { get; set; }
 
-        /// <summary>Kinematic bodies move by their velocity only and get no collision messages with static colliders.</summary>
+        /// <summary>Kinematic bodies move by their velocity only (no gravity or forces).</summary>
         public bool isKinematic { get; set; }
 
         /// <summary>Degrees around z; setting it turns the transform.</summary>
@@ -149,8 +149,9 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Moves the bodies, then finds overlapping pairs: a trigger pair needs a body on one side, a
-        /// collision pair a non-kinematic body. Sends Exit for ended pairs, then Enter or Stay.
+        /// Moves the bodies, then finds overlapping pairs of colliders on different bodies, at least one
+        /// with a Rigidbody2D (no layers). Sends Exit for ended pairs, then Enter or Stay; a pair with a
+        /// trigger gets the trigger messages.
         /// </summary>
         internal static void Step(float dt)
         {
@@ -180,8 +181,7 @@ namespace UnityEngine
                     var ba = boxes[i].body;
                     var bb = boxes[j].body;
                     var trigger = a.isTrigger || b.isTrigger;
-                    if (ReferenceEquals(a._GameObject, b._GameObject) || (ba != null && ReferenceEquals(ba, bb))
-                        || (trigger ? ba == null && bb == null : !((ba != null && !ba.isKinematic) || (bb != null && !bb.isKinematic))))
+                    if (ReferenceEquals(a._GameObject, b._GameObject) || (ba == null && bb == null) || ReferenceEquals(ba, bb))
                     {
                         continue;
                     }

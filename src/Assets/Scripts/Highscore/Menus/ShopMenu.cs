@@ -44,7 +44,7 @@ namespace Assets.Scripts.Highscore.Menus
 
         private void LocalizeButtonPrice(Button button, string productId)
         {
-            Text text = button.GetComponentInChildren<Text>();
+            Text text = button.GetComponentInChildren<Text>(true);
             string localizedProductPrice = Purchaser.GetLocalizedProductPrice(productId);
             // An empty price marks the lookup as failed for the whole shop.
             if (localizedProductPrice != string.Empty)

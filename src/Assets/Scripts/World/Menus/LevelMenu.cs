@@ -58,9 +58,9 @@ namespace Assets.Scripts.World.Menus
 
 		void Init(){
 
-			SetMedalImage(Bronze.GetComponentInChildren<Image>(), _levelController.HasBronze);
-			SetMedalImage(Silver.GetComponentInChildren<Image>(), _levelController.HasSilver);
-			SetMedalImage(Gold.GetComponentInChildren<Image>(), _levelController.HasGold);
+			SetMedalImage(Bronze.GetComponentInChildren<Image>(true), _levelController.HasBronze);
+			SetMedalImage(Silver.GetComponentInChildren<Image>(true), _levelController.HasSilver);
+			SetMedalImage(Gold.GetComponentInChildren<Image>(true), _levelController.HasGold);
 
 			// This depends on the prefab child path, and a renamed child makes Find return null.
 			Transform levelText = transform.Find ("Level/Ribbon/LevelText");
@@ -70,10 +70,10 @@ namespace Assets.Scripts.World.Menus
             // Description holds a localization key, not display text.
             SetText(descriptionText.GetComponent<Text>(), GenericSingletonClass<LanguageController>.Instance.GetLocalizedValue(_levelController.Description));
 
-			SetText (Bronze.GetComponentInChildren<Text> (), _levelController.BronzeScore.ToString());
-			SetText (Silver.GetComponentInChildren<Text> (), _levelController.SilverScore.ToString());
-			SetText (Gold.GetComponentInChildren<Text> (), _levelController.GoldScore.ToString());
-			SetText (Flag.GetComponentInChildren<Text> (), _levelController.Score.ToString());
+			SetText (Bronze.GetComponentInChildren<Text> (true), _levelController.BronzeScore.ToString());
+			SetText (Silver.GetComponentInChildren<Text> (true), _levelController.SilverScore.ToString());
+			SetText (Gold.GetComponentInChildren<Text> (true), _levelController.GoldScore.ToString());
+			SetText (Flag.GetComponentInChildren<Text> (true), _levelController.Score.ToString());
 		}
 
 		void SetText (Text text, string content){

@@ -63,7 +63,7 @@ namespace Assets.Scripts.World.Menus
 		}
 
 		void LocalizeButtonPrice(Button button, string productId){
-			Text text = button.GetComponentInChildren<Text>();
+			Text text = button.GetComponentInChildren<Text>(true);
 			string price = Assets.Scripts.Purchaser.GetLocalizedProductPrice(productId);
 			if (price != string.Empty) {
 				text.text = price;
