@@ -196,7 +196,8 @@ namespace Server
             }
             if (service == "friendInvitedList")
             {
-                var list = _Players.Values.Where(p => p.InvitedBy.Contains(me.Identifier)).Select(p => Answer(p, false));
+                // Invated marks them pending for the add-friends list (UserEntry).
+                var list = _Players.Values.Where(p => p.InvitedBy.Contains(me.Identifier)).Select(p => Answer(p, true));
                 answer = "[" + string.Join(",", list) + "]";
                 return 200;
             }

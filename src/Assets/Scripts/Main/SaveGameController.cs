@@ -18,6 +18,7 @@ namespace Assets.Scripts.Main
         static string _DataPath;
         static string _ConnectedToken;
         static List<Action> _Waiting;
+        static float _AuthStarted;
 
         public static SaveGameController Instance { get; } = new SaveGameController();
 
@@ -118,6 +119,8 @@ namespace Assets.Scripts.Main
         /// <summary>
         /// Sends at once while the current token has been confirmed this session; otherwise the
         /// send waits for AuthController.Auth (sign-up or token refresh) and is dropped if it fails.
+        /// A scene switch drops pending requests unanswered (ConnectorController.KillAll), so a
+        /// wait without an answer after two seconds starts the auth again.
         /// </summary>
         static void SendOnline(string service, object model)
         {
@@ -128,15 +131,20 @@ namespace Assets.Scripts.Main
                 send();
                 return;
             }
-            if (_Waiting != null)
+            if (_Waiting != null && Time.realtimeSinceStartup - _AuthStarted < 2)
             {
                 _Waiting.Add(send);
                 return;
             }
-            _Waiting = new List<Action> { send };
+            // Only the answer to the latest auth sends what waits.
+            var waiting = _Waiting = new List<Action>(_Waiting ?? new List<Action>()) { send };
+            _AuthStarted = Time.realtimeSinceStartup;
             AuthController.Auth((successful, response) =>
             {
-                var waiting = _Waiting;
+                if (waiting != _Waiting)
+                {
+                    return;
+                }
                 _Waiting = null;
                 if (successful)
                 {

@@ -124,9 +124,9 @@ namespace Assets.Scripts.World
 
                 bool isFinishedBefore = false;
                 if(isCurrentLevel) {
-                    // A level that was just finished with a new medal keeps its in-memory result,
-                    // so saved data must not overwrite it.
-                    isFinishedBefore = GameController.CurrentLevel.HasFinished && GameController.CurrentLevel.HasNewMedal;
+                    // A level that was just finished keeps its in-memory result, so saved data
+                    // must not overwrite it (FinishedLevel applies and counts its medals).
+                    isFinishedBefore = GameController.CurrentLevel.HasFinished;
                 }
                 bool canUpdateLevel = !isFinishedBefore;
 

@@ -19,7 +19,10 @@ namespace Assets.Scripts.Highscore.MathTasks {
                         numbers = GenSubtraction(group.Count, value);
                         break;
                     case "*":
-                        numbers = GenMultiplication(group.Count, task.Numbers.LastOrDefault());
+                        // The first of several factors is the factor cap divided by the start,
+                        // which is 0 for a start above 10; such a group starts from no number.
+                        var last = task.Numbers.LastOrDefault();
+                        numbers = GenMultiplication(group.Count, group.Count > 1 && last > 10 ? (int?)null : last);
                         break;
                     case "/":
                         numbers = GenDivision(group.Count, task.Numbers.LastOrDefault());

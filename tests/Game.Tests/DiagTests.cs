@@ -1,0 +1,152 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Assets.Scripts.Highscore;
+using Assets.Scripts.Highscore.MathTasks;
+using Assets.Scripts.Main;
+using Assets.Scripts.World;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using static Assets.Scripts.Highscore.MathTasks.MathTask;
+using static Assets.Scripts.World.LevelController;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Job 4: rounds of every task type and mode in every world, made the way a level makes them -
+    /// level start (PlayController), a pipe from PipeController, the queued round turned into
+    /// answers (MathTasksController.Dequeue) - and read as the pipe's text and the buttons show them.
+    /// </summary>
+    public class DiagTests
+    {
+        /// <summary>
+        /// Pipe.Init offers LastResult and Run only with the answers on the pipe and CorrectOrWrong
+        /// only with the task on the pipe.
+        /// </summary>
+        public static IEnumerable<object[]> Cases() =>
+            from w in Enum.GetValues<TypeOfWorld>().Where(w => w != TypeOfWorld.Factory)
+            from t in Enum.GetValues<TaskType>()
+            from m in Enum.GetValues<TaskMode>()
+            where m == TaskMode.PipeIsTask ? t != TaskType.LastResult && t != TaskType.Run : t != TaskType.CorrectOrWrong
+            select new object[] { w, t, m };
+
+        [Theory]
+        [MemberData(nameof(Cases))]
+        public void Diag(TypeOfWorld world, TaskType type, TaskMode mode)
+        {
+            Example.Host.Setup();
+            EngineHost.Seed(4);
+            var prefabs = ((GameObject)Resources.Load("Prefab/Game/Levels/Grass/Pipes")).GetComponentsInChildren<Pipe>();
+            foreach (var prefab in prefabs)
+            {
+                prefab.Init(null);
+            }
+            var pipeTypes = prefabs.Where(p => (mode == TaskMode.PipeIsTask ? p.PossibleTaskTypes : p.PossibleResultTaskTypes).Contains(type)).Select(p => p.PipeType).ToList();
+            Assert.NotEmpty(pipeTypes);
+            var operators = LevelController.GetPossibleOperators(world);
+
+            foreach (var difficult in Enum.GetValues<DifficultLevel>())
+            {
+                EngineHost.Reset();
+                new GameObject("Main Camera").AddComponent<Camera>().gameObject.tag = "MainCamera";
+                GameController.CurrentLevel = new LevelInfo
+                {
+                    World = world, Difficult = difficult, OriginalDifficultLevel = difficult, PossiblePipes = pipeTypes,
+                    TaskTypes = new List<TaskType> { type }, TaskModes = new List<TaskMode> { mode }
+                };
+                PlayController.GeneratePipes = true;
+                new GameObject("PlayController").AddComponent<PlayController>();
+                var label = LanguageController.Instance.GetLocalizedValue(type == TaskType.CorrectOrWrong ? "t_correct" : "t_last_result_short");
+                var button = new GameObject("Answer").AddComponent<Button>();
+                var text = new GameObject("Text").AddComponent<Text>();
+                text.transform.SetParent(button.transform);
+                var mathButton = button.gameObject.AddComponent<MathButton>();
+                var last = 1.0;
+
+                for (var round = 0; round < 40; round++)
+                { try {
+ System.IO.File.AppendAllText("/tmp/diag-progress.log", $"{world} {type} {mode} {difficult} {round}\n");
+                    PipeController.Instance.GeneratePipe();
+                    var pipe = UnityEngine.Object.FindObjectsOfType<Pipe>().Single();
+                    var answers = MathTasksController.Instance.Dequeue();
+                    var shownPipe = pipe.Maths.Select(m => Shown(m.GetComponentInChildren<TextMesh>().text)).ToList();
+                    var shownAnswers = answers.Select(a =>
+                    {
+                        mathButton.AddTask(a);
+                        return Shown(text.text);
+                    }).ToList();
+                    var what = $"{world} {type} {mode} {difficult} round {round}: pipe [{string.Join(" | ", shownPipe)}] buttons [{string.Join(" | ", shownAnswers)}]";
+
+                    Note(pipe.Maths.Count(m => m.Task.IsCorrectTask) == 1 && answers.Count(a => a.IsCorrectTask) == 1, "onecorrect", what);
+                    Note(shownPipe.Distinct().Count() == shownPipe.Count && shownAnswers.Distinct().Count() == shownAnswers.Count, "distinct", what);
+                    Note(shownPipe.Concat(shownAnswers).SelectMany(s => s.Where("+-*/".Contains)).All(c => operators.Contains(c.ToString())), "ops", what);
+                    for (var i = 0; i < shownPipe.Count; i++)
+                    {
+                        for (var j = 0; j < shownAnswers.Count; j++)
+                        {
+                            // A shot scores only when the answer and the pipe's task are both the correct ones (Math).
+                            var correct = pipe.Maths[i].Task.IsCorrectTask && answers[j].IsCorrectTask;
+                            Note(Fits(type, shownPipe[i], shownAnswers[j], shownPipe, shownAnswers, label, last) == correct, correct ? "correctpairfails" : "wrongpairfits", what + $" pair {i},{j} correct pipe {pipe.Maths.FindIndex(m => m.Task.IsCorrectTask)} button {answers.FindIndex(a => a.IsCorrectTask)}");
+                        }
+                    }
+                    last = Eval(shownPipe[pipe.Maths.FindIndex(m => m.Task.IsCorrectTask)]);
+                    pipe.ResetAndPreparePipe();
+                } catch (Exception e) { Note(false, "EXC " + e.GetType().Name + " " + e.StackTrace.Split('\n').First(l => l.Contains("Assets")).Trim(), $"{world} {type} {mode} {difficult}"); foreach (var p in UnityEngine.Object.FindObjectsOfType<Pipe>()) p.ResetAndPreparePipe(); }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Whether the answer solves the pipe's text as the type asks; both are texts as shown.
+        /// </summary>
+        static bool Fits(TaskType type, string pipe, string answer, List<string> pipes, List<string> answers, string label, double last)
+        {
+            switch (type)
+            {
+                case TaskType.Greatest:
+                case TaskType.Smallest:
+                    var marker = pipe == ">" || pipe == "<";
+                    var value = Eval(marker ? answer : pipe);
+                    var values = (marker ? answers : pipes).Select(Eval).ToList();
+                    return values.Count(v => v == value) == 1 && value == (type == TaskType.Greatest ? values.Max() : values.Min());
+                case TaskType.CorrectOrWrong:
+                    return (answer == label) == Equation(pipe);
+                case TaskType.Questionmark:
+                case TaskType.Operator:
+                    return pipe.Contains('?') ? Equation(pipe.Replace("?", answer)) : Equation(answer.Replace("?", pipe));
+                default:
+                    // A LastResult answer starts with the label for the last round's result.
+                    return Eval(pipe) == Eval(answer.Replace(label, last.ToString()));
+            }
+        }
+
+        static void Note(bool ok, string kind, string what)
+        {
+            if (!ok) System.IO.File.AppendAllText("/tmp/diag.log", kind + "\t" + what + "\n");
+        }
+
+        static bool Equation(string text)
+        {
+            var sides = text.Split('=');
+            return sides.Length == 2 && Eval(sides[0]) == Eval(sides[1]);
+        }
+
+        static double Eval(string text)
+        {
+            try
+            {
+                return Convert.ToDouble(new NCalc.Expression(text).Evaluate());
+            }
+            catch (Exception)
+            {
+                return double.NaN;
+            }
+        }
+
+        static string Shown(string text)
+        {
+            return (text ?? "").Replace('x', '*').Replace('÷', '/').Replace('\n', ' ').Trim();
+        }
+    }
+}
