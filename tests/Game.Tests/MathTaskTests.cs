@@ -22,13 +22,14 @@ namespace Game.Tests
     {
         /// <summary>
         /// Pipe.Init offers LastResult and Run only with the answers on the pipe and CorrectOrWrong
-        /// only with the task on the pipe.
+        /// only with the task on the pipe; Run steps through a times table, so its world has * or /.
         /// </summary>
         public static IEnumerable<object[]> Cases() =>
             from w in Enum.GetValues<TypeOfWorld>().Where(w => w != TypeOfWorld.Factory)
             from t in Enum.GetValues<TaskType>()
             from m in Enum.GetValues<TaskMode>()
             where m == TaskMode.PipeIsTask ? t != TaskType.LastResult && t != TaskType.Run : t != TaskType.CorrectOrWrong
+            where t != TaskType.Run || LevelController.GetPossibleOperators(w).Any(o => o == "*" || o == "/")
             select new object[] { w, t, m };
 
         [Theory]
@@ -45,6 +46,11 @@ namespace Game.Tests
             var pipeTypes = prefabs.Where(p => (mode == TaskMode.PipeIsTask ? p.PossibleTaskTypes : p.PossibleResultTaskTypes).Contains(type)).Select(p => p.PipeType).ToList();
             Assert.NotEmpty(pipeTypes);
             var operators = LevelController.GetPossibleOperators(world);
+            if (type == TaskType.LastResult)
+            {
+                // A chain that would leave its range turns - into +, / into * and * into /.
+                operators.AddRange(operators.Select(o => o == "-" ? "+" : o == "/" ? "*" : o == "*" ? "/" : o).ToList());
+            }
 
             foreach (var difficult in Enum.GetValues<DifficultLevel>())
             {
@@ -64,7 +70,7 @@ namespace Game.Tests
                 var mathButton = button.gameObject.AddComponent<MathButton>();
                 var last = 1.0;
 
-                for (var round = 0; round < 8; round++)
+                for (var round = 0; round < 20; round++)
                 {
                     PipeController.Instance.GeneratePipe();
                     var pipe = UnityEngine.Object.FindObjectsOfType<Pipe>().Single();
