@@ -43,7 +43,10 @@ namespace Game.Tests
             {
                 prefab.Init(null);
             }
-            var pipeTypes = prefabs.Where(p => (mode == TaskMode.PipeIsTask ? p.PossibleTaskTypes : p.PossibleResultTaskTypes).Contains(type)).Select(p => p.PipeType).ToList();
+            // Operator answers on a pipe of several slots would need a distinct hidden sign per
+            // slot, more than a world has: those are checked on one-slot pipes.
+            var pipeTypes = prefabs.Where(p => (mode == TaskMode.PipeIsTask ? p.PossibleTaskTypes : p.PossibleResultTaskTypes).Contains(type))
+                .Where(p => type != TaskType.Operator || mode == TaskMode.PipeIsTask || p.TasksAmount == 1).Select(p => p.PipeType).ToList();
             Assert.NotEmpty(pipeTypes);
             var operators = LevelController.GetPossibleOperators(world);
             if (type == TaskType.LastResult)

@@ -50,6 +50,12 @@ namespace Assets.Scripts.Highscore.MathTasks
                 }
                 task.MathTaskType = TaskType.Operator;
                 task = GenerateResult(task);
+                // A task that another operator also makes true is drawn again.
+                if (PossibleOperators.Concat(new[] { "=" }).Any(op => op != task.ResultString && Solves(task, op)))
+                {
+                    i--;
+                    continue;
+                }
 
                 result.Add(task);
             }
@@ -71,8 +77,14 @@ namespace Assets.Scripts.Highscore.MathTasks
                 }
                 else
                 {
-                    curTask = this.GenerateTask(maxTaskLength, result);
-                    this.GenerateResult(curTask);
+                    // At least two numbers, so that the hidden sign is not always "="; drawn again
+                    // while the pipe's operator also makes it true.
+                    do
+                    {
+                        curTask = this.GenerateTask(System.Math.Max(maxTaskLength, 2), result);
+                        this.GenerateResult(curTask);
+                    }
+                    while (Solves(curTask, correctTask.ResultString));
                 }
                 result.Add(curTask);
             }
@@ -137,6 +149,12 @@ namespace Assets.Scripts.Highscore.MathTasks
                 task.TaskString = task.TaskString.Remove(0, 2);
             }
             return task;
+        }
+
+        private static bool Solves(MathTask task, string op)
+        {
+            var sides = task.TaskString.Replace("\n", " ").Replace("?", op).Split('=');
+            return sides.Length == 2 && Convert.ToDouble(new NCalc.Expression(sides[0]).Evaluate()) == Convert.ToDouble(new NCalc.Expression(sides[1]).Evaluate());
         }
 
         /// <summary>

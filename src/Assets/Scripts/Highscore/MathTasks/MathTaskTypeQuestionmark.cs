@@ -61,8 +61,13 @@ namespace Assets.Scripts.Highscore.MathTasks
                 }
                 else
                 {
-                    curTask = this.GenerateTask(maxTaskLength, result);
-                    this.GenerateResult(curTask);
+                    // Redrawn while its hidden number is already a button's or the pipe's.
+                    do
+                    {
+                        curTask = this.GenerateTask(maxTaskLength, result);
+                        this.GenerateResult(curTask);
+                    }
+                    while (result.Concat(mathTaks).Any(t => t.Result == curTask.Result));
                 }
                 result.Add(curTask);
             }

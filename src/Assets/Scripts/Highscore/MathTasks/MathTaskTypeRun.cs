@@ -75,6 +75,11 @@ namespace Assets.Scripts.Highscore.MathTasks
         protected MathTask GenerateTask()
         {
             string Op = GenerateRandomOperator(false);
+            // Only * and / step through a table; + or - is drawn again.
+            while (Op != "*" && Op != "/")
+            {
+                Op = GenerateRandomOperator(false);
+            }
 
             MathTask task = new MathTask(TaskType, Mode);
             // A leading "+" is added so that the operators line up with the numbers; it is

@@ -34,6 +34,9 @@ namespace Assets.Scripts.Highscore.MathTasks {
                 // GenerateResult only appends to TaskString, so a task must reach it with
                 // TaskString not yet filled.
                 task = GenerateResult(task);
+                // The pipe shows ResultString when the buttons carry the tasks.
+                if (Mode == MathTask.TaskMode.ButtonIsTask)
+                    task.ResultString = task.IsCorrectTask ? SameResultGeneration(task) : task.TaskString;
                 mathTasks.Add(task);
             }
 
@@ -51,14 +54,14 @@ namespace Assets.Scripts.Highscore.MathTasks {
 
             // generate correct result
             var correctTask = ignoreMathTasks.First(t => t.IsCorrectTask);
-            correctTask.ResultString = SameResultGeneration(correctTask);
+            correctTask.ResultString = correctTask.ResultString ?? SameResultGeneration(correctTask);
             mathTasks.Add(correctTask);
 
             // Fills the rest of the buttons with distractors, so CalculateNeededButtons - 1 of
             // them. Each shows its own TaskString.
             for (var i = 0; i < tasksAmount - 1; i++) {
                 // Distractors get as many terms as the correct task has operators.
-                var task = GenerateTask(correctTask.Operators.Count, mathTasks);
+                var task = GenerateTask(correctTask.Operators.Count, mathTasks.Concat(ignoreMathTasks).ToList());
                 task = GenerateResult(task);
                 task.ResultString = task.TaskString;
                 mathTasks.Add(task);
@@ -214,7 +217,7 @@ namespace Assets.Scripts.Highscore.MathTasks {
 
                 // The closing term makes lastResult equal task.Result. Both branches give the same
                 // value, task.Result - lastResult.
-                if ((index != 0 && (lastResult - number) < task.Result) || index == numbersAmount - 1) {
+                if ((index != 0 && (lastResult + number) < task.Result) || index == numbersAmount - 1) {
                     if (isCorrectResultPositiv)
                         number = task.Result - lastResult;
                     else
@@ -320,8 +323,9 @@ namespace Assets.Scripts.Highscore.MathTasks {
                 multiplicators.Remove(pair.Value);
             }
 
-            // ElementAt throws if no pair fits under the cap, for example a prime result larger
-            // than the cap.
+            // If no pair fits under the cap, for example a prime result larger than the cap, the
+            // result is shown times 1.
+            if (multiplicators.Count == 0) multiplicators.Add(task.Result, 1);
             var ramdomIndex = UnityEngine.Random.Range(0, multiplicators.Count);
             var isOkayOrder = false;
 
