@@ -22,6 +22,15 @@ namespace Game.Tests
     {
         static readonly List<(FieldInfo Field, object Value)> _Statics = Snapshot();
 
+        /// <summary>
+        /// Takes the snapshot when the tests load, before any test changes a static field.
+        /// </summary>
+        [System.Runtime.CompilerServices.ModuleInitializer]
+        internal static void Load()
+        {
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(TestGame).TypeHandle);
+        }
+
         public readonly string DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
         public Server.GameServer Server;
 
