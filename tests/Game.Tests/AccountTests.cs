@@ -26,7 +26,7 @@ namespace Game.Tests
 
                 game.Start();
                 game.Click("UserInfoButton");
-                SaveTests.Enter(game, "PlayerName", "Alicia");
+                game.Type("PlayerName", "Alicia");
                 game.Until(() => Call(game, "friendSearch", first, "Identifier=" + id) == "401");
                 game.Until(() => Call(game, "friendSearch", AuthController.Token, "Identifier=" + id).Contains("\"Alicia\""));
             }
@@ -48,10 +48,10 @@ namespace Game.Tests
                 game.Server.Start(port);
 
                 game.Click("UserInfoButton");
-                SaveTests.Enter(game, "PlayerName", "Bobby");
+                game.Type("PlayerName", "Bobby");
                 var answered = System.DateTime.UtcNow.AddSeconds(1);
                 game.Until(() => System.DateTime.UtcNow > answered);
-                SaveTests.Enter(game, "PlayerName", "Carol");
+                game.Type("PlayerName", "Carol");
                 game.Until(() => Call(game, "friendSearch", AuthController.Token, "Identifier=" + id).Contains("\"Carol\""));
             }
         }
@@ -164,7 +164,7 @@ namespace Game.Tests
 
         static void CloseFirstStart(TestGame game, string name)
         {
-            SaveTests.Enter(game, "NameInput", name);
+            game.Type("NameInput", name);
             game.Click("NameOk");
             game.Run(3);
             game.Click("BirdMessageOk");
@@ -185,7 +185,7 @@ namespace Game.Tests
         /// <summary>
         /// Posts to the server stand-in; the answer's body, or its status code when that is not 200.
         /// </summary>
-        static string Call(TestGame game, string service, string token, string body)
+        internal static string Call(TestGame game, string service, string token, string body)
         {
             using (var http = new HttpClient())
             {
@@ -213,7 +213,7 @@ namespace Game.Tests
             game.Run(Example.Host.FrameTime);
         }
 
-        static string Text(string key)
+        internal static string Text(string key)
         {
             return LanguageController.Instance.GetLocalizedValue(key);
         }

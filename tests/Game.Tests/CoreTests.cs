@@ -155,9 +155,9 @@ namespace Game.Tests
                 game.Until(() => UserController.Identifier != null);
                 game.Click("UserInfoButton");
                 Assert.Equal(UserController.Identifier, TestGame.TextOf("PlayerId"));
-                CoreSteps.Type(game, "PlayerName", "ab");
+                game.Type("PlayerName", "ab");
                 Assert.Equal("Alice", TestGame.Active<InputField>("PlayerName").text);
-                CoreSteps.Type(game, "PlayerName", "Maximilian Mustermann");
+                game.Type("PlayerName", "Maximilian Mustermann");
                 Assert.Equal("Maximilian Must", UserController.UserName);
                 Assert.Equal("Maximilian Must", TestGame.Active<InputField>("PlayerName").text);
 
@@ -190,7 +190,7 @@ namespace Game.Tests
         /// </summary>
         public static TestGame Ready(TestGame game, bool closeLevel = true)
         {
-            Type(game, "NameInput", "Alice");
+            game.Type("NameInput", "Alice");
             game.Click("NameOk");
             game.Until(() => TestGame.Active<Button>("BirdMessageOk") != null);
             game.Click("BirdMessageOk");
@@ -200,16 +200,6 @@ namespace Game.Tests
                 game.Click("LevelClose");
             }
             return game;
-        }
-
-        /// <summary>
-        /// Types into the field and ends the edit, as the example's type command does.
-        /// </summary>
-        public static void Type(TestGame game, string name, string text)
-        {
-            game.Type(name, text);
-            TestGame.Active<InputField>(name).GetComponent<Example.EndEdit>()?.Done();
-            game.Run(0.1f);
         }
     }
 }

@@ -188,16 +188,9 @@ namespace Game.Tests
 
         internal static LevelController Level(string name) => UnityEngine.Object.FindObjectsOfType<LevelController>().Single(l => l.name == name);
 
-        internal static void Type(TestGame game, string name, string text)
-        {
-            game.Type(name, text);
-            TestGame.Active<InputField>(name).GetComponent<Example.EndEdit>().Done();
-            game.Run(0.1f);
-        }
-
         internal static string Name(TestGame game, string name)
         {
-            Type(game, "NameInput", name);
+            game.Type("NameInput", name);
             game.Click("NameOk");
             game.Until(() => Shown("BirdMessageOk"));
             var greeting = TestGame.TextOf("BirdText");

@@ -20,7 +20,7 @@ namespace Game.Tests
         {
             using (var game = new TestGame(server: true).Start())
             {
-                Enter(game, "NameInput", "Alice");
+                game.Type("NameInput", "Alice");
                 game.Click("NameOk");
                 game.Run(3);
                 game.Click("BirdMessageOk");
@@ -92,14 +92,7 @@ namespace Game.Tests
             }
         }
 
-        internal static void Enter(TestGame game, string name, string text)
-        {
-            game.Type(name, text);
-            TestGame.Active<Example.EndEdit>(name).Done();
-            game.Run(Example.Host.FrameTime);
-        }
-
-        static void Touch(TestGame game, float seconds)
+        internal static void Touch(TestGame game, float seconds)
         {
             var middle = new Vector2(Screen.width / 2f, Screen.height / 2f);
             EngineHost.SetTouches(new Touch { position = middle, phase = TouchPhase.Began });

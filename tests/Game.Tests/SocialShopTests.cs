@@ -1,12 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net.Http;
-using System.Net.Http.Headers;
-using System.Reflection;
 using Assets.Scripts.Highscore;
 using Assets.Scripts.Highscore.Ads;
-using Assets.Scripts.Highscore.MathTasks;
 using Assets.Scripts.Main;
 using InAppStore;
 using UnityEngine;
@@ -31,13 +27,13 @@ namespace Game.Tests
             {
                 EnterName(game);
                 game.Click("UserInfoButton");
-                Assert.Equal(Localized("t_disconnected"), Label("Connect"));
+                Assert.Equal(AccountTests.Text("t_disconnected"), Label("Connect"));
                 var changes = 0;
                 FacebookController.Instance.ConnectionChanged += () => changes++;
                 game.Click("Connect");
                 game.Until(() => changes > 0);
                 Assert.Equal(server, FacebookController.Instance.IsConnected());
-                Assert.Equal(Localized(server ? "t_connected" : "t_disconnected"), Label("Connect"));
+                Assert.Equal(AccountTests.Text(server ? "t_connected" : "t_disconnected"), Label("Connect"));
             }
         }
 
@@ -79,15 +75,15 @@ namespace Game.Tests
             using (var game = new TestGame(server: true).Start())
             {
                 const string friend = "BOB-123-XYZ";
-                var token = Call(game, "signup", "{\"Identifier\":\"" + friend + "\"}").Split('"')[3];
-                Call(game, "saveUser", "{\"Name\":\"Bob\"}", token);
+                var token = AccountTests.Call(game, "signup", null, "{\"Identifier\":\"" + friend + "\"}").Split('"')[3];
+                AccountTests.Call(game, "saveUser", token, "{\"Name\":\"Bob\"}");
                 EnterName(game);
                 ShareController.OnDeepLinkActivated(GameController.MathyUrl + "?friend=" + friend);
                 Assert.Equal(friend, GameController.DeeplinkFriend);
                 game.Until(() => TestGame.Active<Button>("InfoOk") != null);
                 Assert.Contains("Bob", TestGame.TextOf("Message"));
                 Assert.Null(GameController.DeeplinkFriend);
-                var requests = Call(game, "friendList", "", token);
+                var requests = AccountTests.Call(game, "friendList", token, "");
                 Assert.Contains("\"Identifier\":\"" + UserController.Identifier + "\"", requests);
                 Assert.Contains("\"Invated\":true", requests);
             }
@@ -176,7 +172,6 @@ namespace Game.Tests
         static void EnterName(TestGame game)
         {
             game.Type("NameInput", "Alice");
-            TestGame.Active<Example.EndEdit>("NameInput").Done();
             game.Click("NameOk");
             if (game.Server != null)
             {
@@ -196,11 +191,10 @@ namespace Game.Tests
             game.Click("Play");
             game.Until(() => TestGame.Active<Button>("BirdMessageNext") != null);
             game.Click("BirdMessageNext");
-            Tap(game, 0);
-            Tap(game, 1);
+            SaveTests.Touch(game, 0);
+            SaveTests.Touch(game, 1);
             game.Run(2.25f);
-            var task = typeof(MathButton).GetField("_currentTask", BindingFlags.NonPublic | BindingFlags.Instance);
-            var answer = UnityEngine.Object.FindObjectsOfType<MathButton>().First(b => ((MathTask)task.GetValue(b)).IsCorrectTask);
+            var answer = UnityEngine.Object.FindObjectsOfType<MathButton>().First(b => PlayTests.TaskOf(b).IsCorrectTask);
             game.Click(answer.name);
             game.Until(() => ScoreController.CurrentScore == 1, 3);
             game.Until(() => TestGame.Active<Button>("BirdMessageNext") != null || TestGame.Active<Button>("ReviveFree") != null, 30);
@@ -211,37 +205,9 @@ namespace Game.Tests
             Assert.NotNull(TestGame.Active<Button>("ReviveFree"));
         }
 
-        static void Tap(TestGame game, float seconds)
-        {
-            var middle = new Vector2(Screen.width / 2f, Screen.height / 2f);
-            EngineHost.SetTouches(new Touch { position = middle, phase = TouchPhase.Began });
-            game.Run(System.Math.Max(seconds, Example.Host.FrameTime));
-            EngineHost.SetTouches(new Touch { position = middle, phase = TouchPhase.Ended });
-            game.Run(Example.Host.FrameTime);
-        }
-
-        static string Localized(string key)
-        {
-            return LanguageController.Instance.GetLocalizedValue(key);
-        }
-
         static string Label(string button)
         {
             return TestGame.Active<Button>(button).GetComponentInChildren<Text>().text;
-        }
-
-        /// <summary>A request to the server stand-in, as another player's device makes it.</summary>
-        static string Call(TestGame game, string service, string body, string token = null)
-        {
-            using (var client = new HttpClient())
-            {
-                var request = new HttpRequestMessage(HttpMethod.Post, game.Server.BaseUrl + "/" + service) { Content = new StringContent(body) };
-                if (token != null)
-                {
-                    request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", token);
-                }
-                return client.Send(request).Content.ReadAsStringAsync().Result;
-            }
         }
     }
 }

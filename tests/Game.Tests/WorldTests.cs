@@ -20,7 +20,7 @@ namespace Game.Tests
         {
             using (var game = new TestGame().Start())
             {
-                Type(game, "NameInput", "Al");
+                game.Type("NameInput", "Al");
                 game.Click("NameOk");
                 Assert.True(Shown("NameError"));
                 Assert.Contains("Alice", Name(game, "Alice"));

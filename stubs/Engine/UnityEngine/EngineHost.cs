@@ -137,12 +137,6 @@ namespace UnityEngine
             Input._KeysPending.Add(key);
         }
 
-        /// <summary>Input.mouseScrollDelta during the next frame.</summary>
-        public static void SetScroll(Vector2 delta)
-        {
-            Input._Scroll = delta;
-        }
-
         /// <summary>Every live root object (not prefab content, not destroyed).</summary>
         public static IEnumerable<GameObject> SceneObjects() => Engine.Objects.Where(o => !o._Destroyed && o.transform._Parent == null).ToList();
 
@@ -153,12 +147,6 @@ namespace UnityEngine
             var centre = camera.transform.position;
             var size = camera.WorldSize;
             return new Vector3(((world.x - centre.x) / size.x + 0.5f) * Screen.width, ((world.y - centre.y) / size.y + 0.5f) * Screen.height, world.z - centre.z);
-        }
-
-        public static void SetScreen(int width, int height)
-        {
-            Screen._Width = width;
-            Screen._Height = height;
         }
 
         public static void Seed(int seed) => Random.InitState(seed);

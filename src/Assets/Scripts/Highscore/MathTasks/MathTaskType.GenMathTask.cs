@@ -40,9 +40,7 @@ namespace Assets.Scripts.Highscore.MathTasks {
                 }
                 task.Numbers.AddRange(numbers);
                 task.Operators.AddRange(numbers.Select(n => op));
-                if (task.Numbers.Count > 0) {
-                    value = CalculateResult(GenerateTaskString(task));
-                }
+                value = CalculateResult(GenerateTaskString(task));
             }
             // A factor after a subtraction grows what is subtracted; rather than drop below zero,
             // the task adds all its terms.

@@ -75,8 +75,8 @@ namespace Assets.Scripts.Highscore.MathTasks
         protected MathTask GenerateTask()
         {
             string Op = GenerateRandomOperator(false);
-            // Only * and / step through a table; + or - is drawn again.
-            while (Op != "*" && Op != "/")
+            // Only * and / step through a table; + or - is drawn again where the world has them.
+            while (Op != "*" && Op != "/" && PossibleOperators.Any(o => o == "*" || o == "/"))
             {
                 Op = GenerateRandomOperator(false);
             }
