@@ -33,6 +33,8 @@ namespace Server
             public int MedalsBronze;
             public int MedalsSilver;
             public int MedalsGold;
+            public string SocialId;
+            public string EMail;
             public HashSet<string> Friends = new HashSet<string>();
             /// <summary>Identifiers of the players who invited this one.</summary>
             public HashSet<string> InvitedBy = new HashSet<string>();
@@ -184,7 +186,10 @@ namespace Server
             }
             if (service == "facebookLogin")
             {
-                answer = "true";
+                // The social network's account is kept on the player; without one it is not linked.
+                me.SocialId = fields["FBUserId"];
+                me.EMail = fields["EMail"];
+                answer = string.IsNullOrEmpty(me.SocialId) ? "false" : "true";
                 return 200;
             }
             if (service == "friendList")

@@ -114,6 +114,7 @@ namespace Game.Tests
 
                 game.Click("Unfriend");
                 game.Until(() => TestGame.TextOf("FriendsInfo") == Text("t_friend_list_info"));
+                Assert.Null(TestGame.Active<Button>("Unfriend"));
                 Assert.Equal("[]", Call(game, "friendList", bob.Token, ""));
             }
         }
@@ -168,6 +169,7 @@ namespace Game.Tests
             game.Click("NameOk");
             game.Run(3);
             game.Click("BirdMessageOk");
+            game.Run(1);
             game.Click("LevelClose");
         }
 

@@ -53,29 +53,22 @@ namespace Game.Tests
             }
         }
 
-        /// <summary>Issue 5 (job 5): a level finished with bronze makes its avatar unlockable; CheckChars shows, unlocks and saves it.</summary>
+        /// <summary>Job 5: a level tied to an avatar, finished without bronze, unlocks no avatar.</summary>
         [Fact]
-        public void BronzeLevelUnlocksItsAvatarOnce()
+        public void LevelWithoutBronzeUnlocksNoAvatar()
         {
             using (var game = CoreSteps.Ready(new TestGame().Start()))
             {
                 var level = Object.FindObjectsOfType<LevelController>().First(l => l.name == "Addition4");
                 level.IsUnlocked = true;
-                GameController.CurrentLevel = new LevelController.LevelInfo(level) { Score = 4, HasNewMedal = true };
+                GameController.CurrentLevel = new LevelController.LevelInfo(level) { Score = 0 };
                 MainController.SwitchScene("Complete");
                 game.Until(() => TestGame.Active<Button>("Continue") != null);
                 game.Run(4);
                 game.Click("Continue");
-                game.Until(() => TestGame.Active<UnlockCharMenu>("UnlockCharMenu") != null, 15);
-                Assert.Equal("blue", TestGame.Active<Image>("Product").sprite.name);
-                game.Click("UnlockCharOk");
-                game.Run(1.5f);
+                game.Run(6);
                 Assert.Null(TestGame.Active<UnlockCharMenu>("UnlockCharMenu"));
-
-                game.Start();
-                game.Run(1.5f);
-                Assert.Null(TestGame.Active<UnlockCharMenu>("UnlockCharMenu"));
-                Assert.Contains("blue", AchievementController.Instance.UnlockedAvatars);
+                Assert.DoesNotContain("blue", AchievementController.Instance.UnlockedAvatars);
             }
         }
 
@@ -168,6 +161,7 @@ namespace Game.Tests
                 Assert.Null(UserController.Avatar);
                 Avatar(game, "blue");
                 Assert.Null(TestGame.Active<AvatarMenu>("AvatarMenu"));
+                Assert.Null(TestGame.Active<Button>("Settings"));
                 Assert.Equal("blue", UserController.Avatar);
                 Assert.Equal("blue", TestGame.Active<Image>("Avatar").sprite.name);
             }

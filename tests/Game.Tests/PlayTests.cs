@@ -61,7 +61,7 @@ namespace Game.Tests
             }
         }
 
-        /// <summary>Job 3: a wrong answer or a pipe costs a life; at 0 the pause menu shows the scores and medals; reviving costs doubling diamonds, too few lead to the shop.</summary>
+        /// <summary>Job 3: a wrong answer or a pipe costs a life; at 0 the pause menu shows the scores and medals; reviving costs doubling diamonds, too few lead to the shop; Retry after a speed-up starts again at Slow.</summary>
         [Fact]
         public void LivesRunOutAndRevivingCostsDoublingDiamonds()
         {
@@ -99,6 +99,12 @@ namespace Game.Tests
                 game.Click("BirdMessageNext");
                 Assert.True(Shown("ShopMenu"));
                 game.Click("ShopClose");
+                Player.IncreasePlayerSpeed();
+                game.Click("Retry");
+                Begin(game);
+                Assert.Equal(0.5f, TestGame.Find<Player>().GetComponent<Rigidbody2D>().gravityScale);
+                Fly(() => Live.CurrentLives == 0, false);
+                Paused(game);
                 game.Click("PauseBackToWorld");
                 game.Until(() => game.Scene == "Complete");
             }

@@ -24,6 +24,7 @@ namespace Game.Tests
                 game.Click("NameOk");
                 game.Run(3);
                 game.Click("BirdMessageOk");
+                game.Run(1);
                 game.Click("Play");
                 game.Run(3);
                 game.Click("BirdMessageNext");
@@ -69,6 +70,11 @@ namespace Game.Tests
                     Assert.DoesNotContain(token, text);
                     Assert.DoesNotContain("\"", text);
                 }
+
+                // A start closed while it loads leaves the saved state, not a first start's.
+                game.Start(scene: "Start");
+                game.Run(Example.Host.FrameTime);
+                Assert.False(SaveGameController.Instance.LoadGameInfo().FirstStart);
             }
         }
 

@@ -47,9 +47,10 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// Starts the game (again, as a restart does) and runs it until the World scene is ready.
+        /// Starts the game (again, as a restart does) and runs it until the World scene is ready,
+        /// or until the scene given is loaded.
         /// </summary>
-        public TestGame Start(int seed = 1)
+        public TestGame Start(int seed = 1, string scene = "World")
         {
             EngineHost.Reset();
             Restore();
@@ -57,8 +58,8 @@ namespace Game.Tests
             EngineHost.Seed(seed);
             Example.Host.Setup();
             Example.Host.StartGame();
-            Until(() => Scene == "World", 10);
-            Run(3);
+            Until(() => Scene == scene, 10);
+            Run(scene == "World" ? 3 : 0);
             return this;
         }
 

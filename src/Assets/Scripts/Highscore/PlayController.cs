@@ -170,6 +170,9 @@ namespace Assets.Scripts.Highscore
             GameStarted = true;
 
             GameController.CurrentLevel.Speed = LevelController.SpeedLevel.Slow;
+            // The bird takes the Slow values too: at Slow, DecreasePlayerSpeed keeps the speed and
+            // recomputes them.
+            Player.DecreasePlayerSpeed();
             GameController.CurrentLevel.DiamondAmount = 1;
             GeneratePipes = true;
 

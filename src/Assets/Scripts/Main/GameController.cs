@@ -195,11 +195,6 @@ namespace Assets.Scripts.Main
             {
                 return;
             }
-            // Music and Sound go through their setters, so music playback follows the saved
-            // setting and each assignment also calls Save.
-            Music = save.PlayMusic;
-            Sound = save.PlaySound;
-
             FirstStart = save.FirstStart;
 
             LastPlayedLevel = save.LastPlayedLevel;
@@ -214,6 +209,12 @@ namespace Assets.Scripts.Main
             {
                 TutorialsSeen = new List<string>();
             }
+
+            // Music and Sound go through their setters, so music playback follows the saved
+            // setting and each assignment also calls Save; they come last, so that Save writes
+            // the loaded values.
+            Music = save.PlayMusic;
+            Sound = save.PlaySound;
         }
 
         public static void Save()

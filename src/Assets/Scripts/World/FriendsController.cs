@@ -89,14 +89,15 @@ namespace Assets.Scripts.World
                 return;
             }
 
-            // An empty or null list shows a hint and keeps whatever entries are already on screen.
+            RemoveFriendList();
+
+            // An empty or null list shows a hint.
             if (friends == null || friends.Count == 0)
             {
                 ShowInfoText("t_friend_list_info");
                 return;
             }
 
-            RemoveFriendList();
             HideInfoText();
 
             RectTransform holder;

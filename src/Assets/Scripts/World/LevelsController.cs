@@ -313,7 +313,8 @@ namespace Assets.Scripts.World
 
             IsCharUnlockableByLevel( _Levels.FirstOrDefault(l =>
                 l.World == GameController.CurrentLevel.World &&
-                l.LevelNumber == GameController.CurrentLevel.LevelNumber
+                l.LevelNumber == GameController.CurrentLevel.LevelNumber &&
+                l.HasBronze
             ) );
             IsCharUnlockableByMedals();
 
