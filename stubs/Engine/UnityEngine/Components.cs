@@ -51,10 +51,6 @@ namespace UnityEngine
             set { _LocalRotation = (_Parent == null ? value.Normalized() : _Parent.rotation.Inverse() * value.Normalized()).Normalized(); }
         }
 
-        public int childCount => _Children.Count;
-
-        public Transform GetChild(int index) => _Children[index];
-
         public void Rotate(Vector3 eulers)
         {
             _LocalRotation = (_LocalRotation * Quaternion.Euler(eulers)).Normalized();
@@ -356,7 +352,6 @@ namespace UnityEngine
 
         public AudioClip clip { get; set; }
         public bool loop { get; set; }
-        public float volume { get; set; } = 1f;
         public bool isPlaying => _Playing && !_Paused;
 
         public void Play()
@@ -379,10 +374,6 @@ namespace UnityEngine
         public void UnPause()
         {
             _Paused = false;
-        }
-
-        public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
-        {
         }
     }
 

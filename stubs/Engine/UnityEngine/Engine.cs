@@ -571,10 +571,8 @@ namespace UnityEngine
         internal static void Frame(float deltaTime, Func<Action> nextQueued)
         {
             Time._FrameCount++;
-            Time._UnscaledDeltaTime = deltaTime;
             Time._DeltaTime = deltaTime * Time.timeScale;
             Time._Time += Time._DeltaTime;
-            Time._UnscaledTime += deltaTime;
             Time._Realtime += deltaTime;
             Input.BeginFrame();
 

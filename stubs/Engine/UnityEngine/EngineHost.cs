@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
 
@@ -20,12 +19,6 @@ namespace UnityEngine
         internal static bool _InFrame;
         private static readonly ConcurrentQueue<Action> _MainThread = new ConcurrentQueue<Action>();
 
-        /// <summary>Folder of the resource files; default Resources beside the program.</summary>
-        public static string ResourcesRoot { get; set; } = Path.Combine(AppContext.BaseDirectory, "Resources");
-
-        /// <summary>The UI objects under a screen point, as EventSystem.RaycastAll reports them (default: none).</summary>
-        public static Func<Vector2, List<GameObject>> UiHitTest { get; set; } = position => new List<GameObject>();
-
         public static Action<string> UrlOpened { get; set; } = url => Console.WriteLine("OpenURL: " + url);
 
         /// <summary>Set by Application.Quit.</summary>
@@ -35,8 +28,6 @@ namespace UnityEngine
         public static Action<string> Log { get; set; } = Console.WriteLine;
 
         public static SystemLanguage SystemLanguage { get; set; } = SystemLanguage.English;
-
-        public static string PersistentDataPath { get; set; } = Path.Combine(Path.GetTempPath(), "engine-stand-in", "persistent");
 
         /// <summary>What Application.platform reports; default the player of the running system.</summary>
         public static RuntimePlatform Platform { get; set; } = RuntimeInformation.IsOSPlatform(OSPlatform.OSX) ? RuntimePlatform.OSXPlayer
@@ -107,7 +98,7 @@ namespace UnityEngine
         }
 
         /// <summary>Mouse (button 0) state; GetMouseButtonUp is true in the frame after the button went up.</summary>
-        public static void SetMouse(Vector3 screenPosition, bool buttonDown)
+        private static void SetMouse(Vector3 screenPosition, bool buttonDown)
         {
             Input._MousePosition = screenPosition;
             if (Input._MouseDown && !buttonDown)

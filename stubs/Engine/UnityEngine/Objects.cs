@@ -211,9 +211,14 @@ namespace UnityEngine
 
         public T GetComponent<T>() => _Components.OfType<T>().FirstOrDefault();
 
-        public T GetComponentInChildren<T>() => GetComponentsInChildren<T>(false).FirstOrDefault();
+        public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
 
-        public T GetComponentInChildren<T>(bool includeInactive) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
+        /// <summary>This object first, active or not; then its children, inactive ones only when asked for.</summary>
+        public T GetComponentInChildren<T>(bool includeInactive)
+        {
+            var own = GetComponent<T>();
+            return own != null ? own : GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
+        }
 
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 
@@ -347,22 +352,6 @@ namespace UnityEngine
             Engine.Coroutines.Add(coroutine);
             coroutine.Step();
             return coroutine;
-        }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            routine?.Stop();
-        }
-
-        public void StopAllCoroutines()
-        {
-            foreach (var coroutine in Engine.Coroutines.ToArray())
-            {
-                if (ReferenceEquals(coroutine._Owner, this))
-                {
-                    coroutine.Stop();
-                }
-            }
         }
     }
 

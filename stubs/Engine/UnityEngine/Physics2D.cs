@@ -14,6 +14,9 @@ namespace UnityEngine
     /// <summary>Integrates gravity x gravityScale, forces and velocity each fixed step; no contact response.</summary>
     public sealed class Rigidbody2D : Component
     {
+        private const float _Mass = 1f;
+        private static readonly Vector2 _Gravity = new Vector2(0, -9.81f);
+
         internal float _Rotation;
         [NonSerialized]
         private Vector2 _Force;
@@ -21,7 +24,6 @@ namespace UnityEngine
         public Vector2 velocity { get; set; }
         public float angularVelocity { get; set; }
         public float gravityScale { get; set; } = 1f;
-        public float mass { get; set; } = 1f;
         public bool freezeRotation { get; set; }
 
         /// <summary>Kinematic bodies move by their velocity only (no gravity or forces).</summary>
@@ -42,7 +44,7 @@ namespace UnityEngine
         {
             if (mode == ForceMode2D.Impulse)
             {
-                velocity += force / mass;
+                velocity += force / _Mass;
             }
             else
             {
@@ -59,7 +61,7 @@ namespace UnityEngine
         {
             if (!isKinematic)
             {
-                velocity += (Physics2D.gravity * gravityScale + _Force / mass) * dt;
+                velocity += (_Gravity * gravityScale + _Force / _Mass) * dt;
             }
 
             _Force = Vector2.zero;
@@ -105,11 +107,9 @@ namespace UnityEngine
     public class Collision2D
     {
         internal Collider2D _Collider;
-        internal Collider2D _OtherCollider;
 
         /// <summary>The other object's collider.</summary>
         public Collider2D collider => _Collider;
-        public Collider2D otherCollider => _OtherCollider;
         public GameObject gameObject => _Collider.gameObject;
     }
 
@@ -121,8 +121,6 @@ namespace UnityEngine
     {
         /// <summary>Pairs touching after the last step, with whether the pair is a trigger pair.</summary>
         private static Dictionary<(Collider2D, Collider2D), bool> _Contacts = new Dictionary<(Collider2D, Collider2D), bool>();
-
-        public static Vector2 gravity { get; set; } = new Vector2(0, -9.81f);
 
         /// <summary>The first enabled collider on an active object whose box holds the point.</summary>
         public static Collider2D OverlapPoint(Vector2 point)
@@ -145,7 +143,6 @@ namespace UnityEngine
         internal static void Reset()
         {
             _Contacts.Clear();
-            gravity = new Vector2(0, -9.81f);
         }
 
         /// <summary>
@@ -225,7 +222,7 @@ namespace UnityEngine
         /// <summary>Tells the collider's object, and its body's object if that is another one.</summary>
         private static void Deliver(Collider2D self, Collider2D other, bool trigger, string phase)
         {
-            object argument = trigger ? (object)other : new Collision2D { _Collider = other, _OtherCollider = self };
+            object argument = trigger ? (object)other : new Collision2D { _Collider = other };
             var message = (trigger ? "OnTrigger" : "OnCollision") + phase + "2D";
             var body = self._Destroyed ? null : self.Body;
             foreach (var go in new[] { self._GameObject, body?._GameObject }.Distinct())

@@ -11,10 +11,8 @@ namespace UnityEngine
     {
         internal static double _Time;
         internal static double _FixedTime;
-        internal static double _UnscaledTime;
         internal static double _Realtime;
         internal static float _DeltaTime;
-        internal static float _UnscaledDeltaTime;
         internal static int _FrameCount;
         internal static bool _InFixedStep;
         private static float _TimeScale = 1f;
@@ -22,8 +20,6 @@ namespace UnityEngine
         public static float time => (float)(_InFixedStep ? _FixedTime : _Time);
         public static float deltaTime => _InFixedStep ? fixedDeltaTime : _DeltaTime;
         public static float smoothDeltaTime => deltaTime;
-        public static float unscaledDeltaTime => _UnscaledDeltaTime;
-        public static float unscaledTime => (float)_UnscaledTime;
         public static float realtimeSinceStartup => (float)_Realtime;
         public static float fixedTime => (float)_FixedTime;
         public static float fixedDeltaTime { get; set; } = 0.02f;
@@ -36,8 +32,8 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            _Time = _FixedTime = _UnscaledTime = _Realtime = 0;
-            _DeltaTime = _UnscaledDeltaTime = 0;
+            _Time = _FixedTime = _Realtime = 0;
+            _DeltaTime = 0;
             _FrameCount = 0;
             _InFixedStep = false;
             _TimeScale = 1f;
@@ -56,7 +52,6 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
@@ -104,7 +99,7 @@ namespace UnityEngine
         internal static void EndFrame()
         {
             _Touches = _Touches.Where(t => t.phase != TouchPhase.Ended && t.phase != TouchPhase.Canceled)
-                .Select(t => new Touch { fingerId = t.fingerId, position = t.position, phase = TouchPhase.Stationary }).ToArray();
+                .Select(t => new Touch { position = t.position, phase = TouchPhase.Stationary }).ToArray();
             _KeysDown.Clear();
             _MouseUp = false;
             _Scroll = Vector2.zero;
@@ -149,6 +144,8 @@ namespace UnityEngine
 
     public static class Application
     {
+        private static readonly string _PersistentDataPath = Path.Combine(Path.GetTempPath(), "engine-stand-in", "persistent");
+
         public static RuntimePlatform platform => EngineHost.Platform;
         public static string version => "1.0";
         public static SystemLanguage systemLanguage => EngineHost.SystemLanguage;
@@ -157,8 +154,8 @@ namespace UnityEngine
         {
             get
             {
-                Directory.CreateDirectory(EngineHost.PersistentDataPath);
-                return EngineHost.PersistentDataPath;
+                Directory.CreateDirectory(_PersistentDataPath);
+                return _PersistentDataPath;
             }
         }
 
@@ -180,12 +177,13 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Prefabs the host registered, else files under EngineHost.ResourcesRoot: images give a Sprite,
+    /// Prefabs the host registered, else files under Resources beside the program: images give a Sprite,
     /// sounds an AudioClip, .controller a RuntimeAnimatorController, text files a TextAsset.
     /// The same file gives the same object each time.
     /// </summary>
     public static class Resources
     {
+        private static readonly string _Root = Path.Combine(AppContext.BaseDirectory, "Resources");
         private static readonly Dictionary<string, Object> _Cache = new Dictionary<string, Object>();
 
         public static Object Load(string path) => Load(path, typeof(Object));
@@ -199,7 +197,7 @@ namespace UnityEngine
                 return FromPrefab(prefab, systemTypeInstance);
             }
 
-            var directory = Path.Combine(EngineHost.ResourcesRoot, Path.GetDirectoryName(path) ?? "");
+            var directory = Path.Combine(_Root, Path.GetDirectoryName(path) ?? "");
             return Files(directory).Where(f => Path.GetFileNameWithoutExtension(f) == Path.GetFileName(path))
                 .Select(f => FromFile(f, systemTypeInstance)).FirstOrDefault(a => a != null);
         }
@@ -221,7 +219,7 @@ namespace UnityEngine
                 found.Add(single);
             }
 
-            found.AddRange(Files(Path.Combine(EngineHost.ResourcesRoot, path)).Select(f => FromFile(f, typeof(T))).OfType<T>());
+            found.AddRange(Files(Path.Combine(_Root, path)).Select(f => FromFile(f, typeof(T))).OfType<T>());
             return found.ToArray();
         }
 

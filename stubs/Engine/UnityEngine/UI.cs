@@ -1,7 +1,6 @@
 // Stand-in for the game engine's UI (Unity UI, events, event system): state and events only, no layout or drawing.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -28,11 +27,6 @@ namespace UnityEngine.Events
             _Listeners.Add(call);
         }
 
-        public void RemoveListener(UnityAction call)
-        {
-            _Listeners.RemoveAll(l => l.Equals(call));
-        }
-
         public void Invoke()
         {
             foreach (UnityAction listener in _Listeners.ToArray())
@@ -47,11 +41,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0> call)
         {
             _Listeners.Add(call);
-        }
-
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            _Listeners.RemoveAll(l => l.Equals(call));
         }
 
         public void Invoke(T0 arg0)
@@ -81,7 +70,7 @@ namespace UnityEngine.EventSystems
         public GameObject gameObject { get; set; }
     }
 
-    /// <summary>The UI under a point is what EngineHost.UiHitTest reports.</summary>
+    /// <summary>No layout, so no UI object is under any point.</summary>
     public class EventSystem : MonoBehaviour
     {
         private static EventSystem _Current;
@@ -96,11 +85,6 @@ namespace UnityEngine.EventSystems
         public void RaycastAll(PointerEventData eventDataCurrentPosition, List<RaycastResult> raycastResults)
         {
             raycastResults.Clear();
-            var hits = EngineHost.UiHitTest?.Invoke(eventDataCurrentPosition.position);
-            if (hits != null)
-            {
-                raycastResults.AddRange(hits.Select(go => new RaycastResult { gameObject = go }));
-            }
         }
 
         private void OnEnable()
@@ -179,15 +163,7 @@ namespace UnityEngine.UI
             set { _Interactable = value; }
         }
 
-        public virtual void OnPointerDown(PointerEventData eventData)
-        {
-        }
-
         public virtual void OnPointerUp(PointerEventData eventData)
-        {
-        }
-
-        public virtual void OnPointerEnter(PointerEventData eventData)
         {
         }
 

@@ -16,28 +16,18 @@ namespace Assets.Scripts.Highscore
 
         public Text AmountText;
 
-        private Action<bool> _CloseAction;
-
         /// <summary>
-        /// Shows "+amount"; closeAction runs once on Close.
+        /// Shows "+amount".
         /// </summary>
         public void Open(int amount, ProductType type, Action<bool> closeAction = null)
         {
             AmountText.text = "+" + amount;
-            _CloseAction = closeAction;
             gameObject.SetActive(true);
         }
 
         public void Close()
         {
-            var closeAction = _CloseAction;
-            _CloseAction = null;
             gameObject.SetActive(false);
-
-            if (closeAction != null)
-            {
-                closeAction(true);
-            }
         }
     }
 }

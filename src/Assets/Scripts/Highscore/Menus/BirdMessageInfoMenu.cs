@@ -72,7 +72,7 @@ namespace Assets.Scripts.Highscore.Menus {
 
         private void SwithType(BirdMessageType type) {
             // Normal keeps whatever controller the animator already has.
-            var animator = GetComponentInChildren<Animator>(true);
+            var animator = GetComponentInChildren<Animator>();
             var controller = animator.runtimeAnimatorController;
 
             switch (type) {

@@ -21,7 +21,7 @@ namespace Assets.Scripts.World.Menus
 
         void SwithType( BirdMessageType type ){
 
-            Animator animator = this.GetComponentInChildren<Animator>(true);
+            Animator animator = this.GetComponentInChildren<Animator>();
             RuntimeAnimatorController controller = animator.runtimeAnimatorController;
 
             // Normal leaves the current controller unchanged, so it does not revert an earlier
