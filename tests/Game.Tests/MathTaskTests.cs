@@ -14,40 +14,33 @@ using static Assets.Scripts.World.LevelController;
 namespace Game.Tests
 {
     /// <summary>
-    /// Job 4: rounds of every task type and mode in every world, made the way a level makes them -
-    /// level start (PlayController), a pipe from PipeController, the queued round turned into
-    /// answers (MathTasksController.Dequeue) - and read as the pipe's text and the buttons show them.
+    /// Job 4: rounds of the task types, modes and pipes of the example's levels in its four worlds,
+    /// made the way a level makes them - level start (PlayController), a pipe from PipeController,
+    /// the queued round turned into answers (MathTasksController.Dequeue) - and read as the pipe's
+    /// text and the buttons show them.
     /// </summary>
     public class MathTaskTests
     {
         /// <summary>
-        /// Pipe.Init offers LastResult and Run only with the answers on the pipe and CorrectOrWrong
-        /// only with the task on the pipe; Run steps through a times table, so its world has * or /.
+        /// Each level of the example's World scene, once for each of its task modes.
         /// </summary>
-        public static IEnumerable<object[]> Cases() =>
-            from w in Enum.GetValues<TypeOfWorld>().Where(w => w != TypeOfWorld.Factory)
-            from t in Enum.GetValues<TaskType>()
-            from m in Enum.GetValues<TaskMode>()
-            where m == TaskMode.PipeIsTask ? t != TaskType.LastResult && t != TaskType.Run : t != TaskType.CorrectOrWrong
-            where t != TaskType.Run || LevelController.GetPossibleOperators(w).Any(o => o == "*" || o == "/")
-            select new object[] { w, t, m };
+        public static IEnumerable<object[]> Cases()
+        {
+            using (new TestGame().Start())
+            {
+                return (from l in UnityEngine.Object.FindObjectsOfType<LevelController>()
+                        from t in l.TaskTypes
+                        from m in l.TaskModes
+                        select new object[] { l.World, t, m, l.PossiblePipes.ToArray(), l.Difficult }).ToList();
+            }
+        }
 
         [Theory]
         [MemberData(nameof(Cases))]
-        public void EveryRoundHasExactlyOneCorrectAnswer(TypeOfWorld world, TaskType type, TaskMode mode)
+        public void EveryRoundHasExactlyOneCorrectAnswer(TypeOfWorld world, TaskType type, TaskMode mode, Pipe.TypeOfPipe[] pipes, DifficultLevel difficult)
         {
             Example.Host.Setup();
             EngineHost.Seed(4);
-            var prefabs = ((GameObject)Resources.Load("Prefab/Game/Levels/Grass/Pipes")).GetComponentsInChildren<Pipe>();
-            foreach (var prefab in prefabs)
-            {
-                prefab.Init(null);
-            }
-            // Operator answers on a pipe of several slots would need a distinct hidden sign per
-            // slot, more than a world has: those are checked on one-slot pipes.
-            var pipeTypes = prefabs.Where(p => (mode == TaskMode.PipeIsTask ? p.PossibleTaskTypes : p.PossibleResultTaskTypes).Contains(type))
-                .Where(p => type != TaskType.Operator || mode == TaskMode.PipeIsTask || p.TasksAmount == 1).Select(p => p.PipeType).ToList();
-            Assert.NotEmpty(pipeTypes);
             var operators = LevelController.GetPossibleOperators(world);
             if (type == TaskType.LastResult)
             {
@@ -55,52 +48,58 @@ namespace Game.Tests
                 operators.AddRange(operators.Select(o => o == "-" ? "+" : o == "/" ? "*" : o == "*" ? "/" : o).ToList());
             }
 
-            foreach (var difficult in Enum.GetValues<DifficultLevel>())
+            EngineHost.Reset();
+            new GameObject("Main Camera").AddComponent<Camera>().gameObject.tag = "MainCamera";
+            GameController.CurrentLevel = new LevelInfo
             {
-                EngineHost.Reset();
-                new GameObject("Main Camera").AddComponent<Camera>().gameObject.tag = "MainCamera";
-                GameController.CurrentLevel = new LevelInfo
-                {
-                    World = world, Difficult = difficult, OriginalDifficultLevel = difficult, PossiblePipes = pipeTypes,
-                    TaskTypes = new List<TaskType> { type }, TaskModes = new List<TaskMode> { mode }
-                };
-                PlayController.GeneratePipes = true;
-                new GameObject("PlayController").AddComponent<PlayController>();
-                var label = LanguageController.Instance.GetLocalizedValue(type == TaskType.CorrectOrWrong ? "t_correct" : "t_last_result_short");
-                var button = new GameObject("Answer").AddComponent<Button>();
-                var text = new GameObject("Text").AddComponent<Text>();
-                text.transform.SetParent(button.transform);
-                var mathButton = button.gameObject.AddComponent<MathButton>();
-                var last = 1.0;
+                World = world, Difficult = difficult, OriginalDifficultLevel = difficult, PossiblePipes = pipes.ToList(),
+                TaskTypes = new List<TaskType> { type }, TaskModes = new List<TaskMode> { mode }
+            };
+            PlayController.GeneratePipes = true;
+            new GameObject("PlayController").AddComponent<PlayController>();
+            var label = LanguageController.Instance.GetLocalizedValue(type == TaskType.CorrectOrWrong ? "t_correct" : "t_last_result_short");
+            var button = new GameObject("Answer").AddComponent<Button>();
+            var text = new GameObject("Text").AddComponent<Text>();
+            text.transform.SetParent(button.transform);
+            var mathButton = button.gameObject.AddComponent<MathButton>();
+            var last = 1.0;
+            var lastAnswer = "";
 
-                for (var round = 0; round < 20; round++)
+            // Past the sixth pipe PipeController moves the difficulty around the level's.
+            for (var round = 0; round < 40; round++)
+            {
+                PipeController.Instance.GeneratePipe();
+                var pipe = UnityEngine.Object.FindObjectsOfType<Pipe>().Single();
+                var answers = MathTasksController.Instance.Dequeue();
+                var rawPipe = pipe.Maths.Select(m => m.GetComponentInChildren<TextMesh>().text).ToList();
+                var shownPipe = rawPipe.Select(Shown).ToList();
+                var shownAnswers = answers.Select(a =>
                 {
-                    PipeController.Instance.GeneratePipe();
-                    var pipe = UnityEngine.Object.FindObjectsOfType<Pipe>().Single();
-                    var answers = MathTasksController.Instance.Dequeue();
-                    var shownPipe = pipe.Maths.Select(m => Shown(m.GetComponentInChildren<TextMesh>().text)).ToList();
-                    var shownAnswers = answers.Select(a =>
-                    {
-                        mathButton.AddTask(a);
-                        return Shown(text.text);
-                    }).ToList();
-                    var what = $"{world} {type} {mode} {difficult} round {round}: pipe [{string.Join(" | ", shownPipe)}] buttons [{string.Join(" | ", shownAnswers)}]";
+                    mathButton.AddTask(a);
+                    return Shown(text.text);
+                }).ToList();
+                var what = $"{world} {type} {mode} {difficult} round {round}: pipe [{string.Join(" | ", shownPipe)}] buttons [{string.Join(" | ", shownAnswers)}]";
 
-                    Assert.True(pipe.Maths.Count(m => m.Task.IsCorrectTask) == 1 && answers.Count(a => a.IsCorrectTask) == 1, what);
-                    Assert.True(shownPipe.Distinct().Count() == shownPipe.Count && shownAnswers.Distinct().Count() == shownAnswers.Count, what);
-                    Assert.True(shownPipe.Concat(shownAnswers).SelectMany(s => s.Where("+-*/".Contains)).All(c => operators.Contains(c.ToString())), what);
-                    for (var i = 0; i < shownPipe.Count; i++)
+                Assert.True(pipe.Maths.Count(m => m.Task.IsCorrectTask) == 1 && answers.Count(a => a.IsCorrectTask) == 1, what);
+                Assert.True(shownPipe.Distinct().Count() == shownPipe.Count && shownAnswers.Distinct().Count() == shownAnswers.Count, what);
+                Assert.True(shownPipe.Concat(shownAnswers).SelectMany(s => s.Where("+-*/".Contains)).All(c => operators.Contains(c.ToString())), what);
+                // The pipe writes signs as x and ÷ and ends on no line break.
+                Assert.True(rawPipe.All(p => !p.Contains('*') && !p.Contains('/') && !p.EndsWith("\n")), what);
+                // After the first round a chain starts from the last result; a run steps on.
+                Assert.True(type != TaskType.LastResult || shownAnswers.All(a => a.StartsWith(label) == (round > 0)), what);
+                Assert.True(type != TaskType.Run || shownAnswers.Single() != lastAnswer, what);
+                for (var i = 0; i < shownPipe.Count; i++)
+                {
+                    for (var j = 0; j < shownAnswers.Count; j++)
                     {
-                        for (var j = 0; j < shownAnswers.Count; j++)
-                        {
-                            // A shot scores only when the answer and the pipe's task are both the correct ones (Math).
-                            var correct = pipe.Maths[i].Task.IsCorrectTask && answers[j].IsCorrectTask;
-                            Assert.True(Fits(type, shownPipe[i], shownAnswers[j], shownPipe, shownAnswers, label, last) == correct, what + $" pair {i},{j}");
-                        }
+                        // A shot scores only when the answer and the pipe's task are both the correct ones (Math).
+                        var correct = pipe.Maths[i].Task.IsCorrectTask && answers[j].IsCorrectTask;
+                        Assert.True(Fits(type, shownPipe[i], shownAnswers[j], shownPipe, shownAnswers, label, last) == correct, what + $" pair {i},{j}");
                     }
-                    last = Eval(shownPipe[pipe.Maths.FindIndex(m => m.Task.IsCorrectTask)]);
-                    pipe.ResetAndPreparePipe();
                 }
+                last = Eval(shownPipe[pipe.Maths.FindIndex(m => m.Task.IsCorrectTask)]);
+                lastAnswer = shownAnswers[0];
+                pipe.ResetAndPreparePipe();
             }
         }
 

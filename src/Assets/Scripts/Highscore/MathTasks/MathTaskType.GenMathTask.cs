@@ -21,10 +21,10 @@ namespace Assets.Scripts.Highscore.MathTasks {
                         numbers = GenSubtraction(count, value);
                         break;
                     case "*":
-                        // The first of several factors is the factor cap divided by the number
-                        // before, so only a number from 1 to 10 may start such a group.
+                        // The first of several factors is the factor cap divided by the start,
+                        // which is 0 for a start above 10; such a group starts from no number.
                         var last = task.Numbers.LastOrDefault();
-                        numbers = GenMultiplication(count, count > 1 && (last < 1 || last > 10) ? (int?)null : last);
+                        numbers = GenMultiplication(count, count > 1 && last > 10 ? (int?)null : last);
                         break;
                     case "/":
                         numbers = GenDivision(count, task.Numbers.LastOrDefault());

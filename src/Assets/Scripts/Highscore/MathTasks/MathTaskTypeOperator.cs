@@ -77,14 +77,8 @@ namespace Assets.Scripts.Highscore.MathTasks
                 }
                 else
                 {
-                    // At least two numbers, so that the hidden sign is not always "="; drawn again
-                    // while the pipe's operator also makes it true.
-                    do
-                    {
-                        curTask = this.GenerateTask(System.Math.Max(maxTaskLength, 2), result);
-                        this.GenerateResult(curTask);
-                    }
-                    while (Solves(curTask, correctTask.ResultString));
+                    curTask = this.GenerateTask(maxTaskLength, result);
+                    this.GenerateResult(curTask);
                 }
                 result.Add(curTask);
             }

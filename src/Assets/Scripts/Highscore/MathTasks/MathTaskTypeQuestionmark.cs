@@ -61,13 +61,8 @@ namespace Assets.Scripts.Highscore.MathTasks
                 }
                 else
                 {
-                    // Redrawn while its hidden number is already a button's or the pipe's.
-                    do
-                    {
-                        curTask = this.GenerateTask(maxTaskLength, result);
-                        this.GenerateResult(curTask);
-                    }
-                    while (result.Concat(mathTaks).Any(t => t.Result == curTask.Result));
+                    curTask = this.GenerateTask(maxTaskLength, result);
+                    this.GenerateResult(curTask);
                 }
                 result.Add(curTask);
             }

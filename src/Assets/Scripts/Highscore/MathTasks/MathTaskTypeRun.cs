@@ -75,11 +75,6 @@ namespace Assets.Scripts.Highscore.MathTasks
         protected MathTask GenerateTask()
         {
             string Op = GenerateRandomOperator(false);
-            // Only * and / step through a table; + or - is drawn again where the world has them.
-            while (Op != "*" && Op != "/" && PossibleOperators.Any(o => o == "*" || o == "/"))
-            {
-                Op = GenerateRandomOperator(false);
-            }
 
             MathTask task = new MathTask(TaskType, Mode);
             // A leading "+" is added so that the operators line up with the numbers; it is

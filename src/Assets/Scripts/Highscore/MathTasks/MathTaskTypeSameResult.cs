@@ -36,7 +36,7 @@ namespace Assets.Scripts.Highscore.MathTasks {
                 task = GenerateResult(task);
                 // The pipe shows ResultString when the buttons carry the tasks.
                 if (Mode == MathTask.TaskMode.ButtonIsTask)
-                    task.ResultString = task.IsCorrectTask ? SameResultGeneration(task) : task.TaskString;
+                    task.ResultString = (task.IsCorrectTask ? SameResultGeneration(task) : task.TaskString).TrimEnd('\n').Replace('*', 'x').Replace('/', '÷');
                 mathTasks.Add(task);
             }
 
@@ -54,7 +54,7 @@ namespace Assets.Scripts.Highscore.MathTasks {
 
             // generate correct result
             var correctTask = ignoreMathTasks.First(t => t.IsCorrectTask);
-            correctTask.ResultString = correctTask.ResultString ?? SameResultGeneration(correctTask);
+            correctTask.ResultString = SameResultGeneration(correctTask);
             mathTasks.Add(correctTask);
 
             // Fills the rest of the buttons with distractors, so CalculateNeededButtons - 1 of
