@@ -35,8 +35,8 @@ public class Particle : MonoBehaviour
         {
             _CurrentSpeed = GameController.CurrentLevel.GetSpeed();
             var force = _ParticleSystem.forceOverLifetime;
-            // Speed changes use -0.75 * speed, so speed 4 here gives -3, unlike the Awake value.
-            force.x = -0.75f*_CurrentSpeed;
+            // The same formula as in Awake.
+            force.x = -0.75f*(1 + 0.25f*_CurrentSpeed);
         }
     }
 }

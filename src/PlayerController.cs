@@ -99,16 +99,16 @@ public class PlayerController : MonoBehaviour
 
 
 
-        // Arrival tolerance; the callback fires before Move is cleared, so a handler calling
-        // FlapToPosition has its Move = true overwritten to false.
+        // Arrival tolerance; the callback fires after Move is cleared, so a handler calling
+        // FlapToPosition starts its flight.
         if (distanceCovered < 0.01f)
         {
-            OnPositionReached(null);
             Move = false;
             _Animator.SetInteger(_AnimFlap, 0);
             transform.localScale = _PlayerScale;
             _CurrentPlayerState = PlayerState.Idle;
             SoundController.instance.StopRe();
+            OnPositionReached(null);
         }
         else
         {

@@ -13,8 +13,6 @@ namespace Example.Scenes
         public static void Build()
         {
             Obj("Main Camera").Tag("MainCamera").At(0, 0, -10).With<Camera>(c => c.orthographic = true);
-            // Before the controller, so its Start has hidden the bird when the controller shows it.
-            Obj("PlayerFinish").With<Animator>().With<PlayerFinish>(out var bird);
             Obj("Confetti").With<ParticleSystem>().With<ConfettiController>(out var confetti);
             var ui = Obj("UI");
             var message = Obj("DiamondMessage", ui, false).With<ProductMessage>(out var product);
@@ -25,6 +23,8 @@ namespace Example.Scenes
                 f.Sun = Img("Sun", ui).gameObject;
                 f.Score = Txt("Score", ui);
                 f.Confetti = confetti;
+                // After the controller, so the controller starts first.
+                Obj("PlayerFinish").With<Animator>().With<PlayerFinish>(out var bird);
                 f.Player = bird;
                 f.Message = product;
                 Btn("Continue", ui, f.BackToWorld, "Continue");

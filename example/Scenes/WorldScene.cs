@@ -241,11 +241,11 @@ namespace Example.Scenes
         }
 
         /// <summary>
-        /// A menu object that wakes with the scene and is hidden until its Open.
+        /// A menu object, hidden (and not yet awake) until its Open.
         /// </summary>
         static T Menu<T>(string name, GameObject parent) where T : Menu
         {
-            return Obj(name, parent).WakeHidden().With<RectTransform>().AddComponent<T>();
+            return Obj(name, parent, false).With<RectTransform>().AddComponent<T>();
         }
 
         /// <summary>

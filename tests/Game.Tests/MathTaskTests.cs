@@ -104,6 +104,26 @@ namespace Game.Tests
         }
 
         /// <summary>
+        /// A pipe draws only the task types that its mode allows, and over a long level the draws
+        /// stay mixed.
+        /// </summary>
+        [Fact]
+        public void TaskTypesFollowThePipesModeAndStayMixed()
+        {
+            EngineHost.Reset();
+            EngineHost.Seed(4);
+            GameController.CurrentLevel = new LevelInfo { TaskTypes = new List<TaskType> { TaskType.Normal, TaskType.Greatest, TaskType.Smallest } };
+            var pipe = new GameObject("Pipe").AddComponent<Pipe>();
+            pipe.tag = "PipeOne";
+            pipe.Init(pipe.transform);
+            Pipe.Randomizers.Clear();
+
+            var drawn = Enumerable.Range(0, 2000).Select(i => pipe.GetRandomTaskType(TaskMode.ButtonIsTask)).ToList();
+            Assert.Equal(3, drawn.Skip(1900).Distinct().Count());
+            Assert.All(Enumerable.Range(0, 20), i => Assert.Equal(TaskType.Normal, pipe.GetRandomTaskType(TaskMode.PipeIsTask)));
+        }
+
+        /// <summary>
         /// Whether the answer solves the pipe's text as the type asks; both are texts as shown.
         /// </summary>
         static bool Fits(TaskType type, string pipe, string answer, List<string> pipes, List<string> answers, string label, double last)

@@ -57,6 +57,17 @@ namespace Game.Tests
                 Assert.Equal(0, Time.timeScale);
                 game.Click("Resume");
                 Assert.Equal(1, Time.timeScale);
+                // Closed through its base type, as a generic close does.
+                Escape(game);
+                ((Assets.Scripts.Main.UI.Menu)TestGame.Find<CloseInGameMenu>()).Close();
+                Assert.Equal(1, Time.timeScale);
+                // More pipes at once than a prefab has clones.
+                var pipes = UnityEngine.Object.FindObjectsOfType<Pipe>().Length;
+                for (var i = 0; i < 8; i++)
+                {
+                    PipeController.Instance.GeneratePipe();
+                }
+                Assert.Equal(pipes + 8, UnityEngine.Object.FindObjectsOfType<Pipe>().Length);
                 Leave(game);
             }
         }
@@ -141,6 +152,7 @@ namespace Game.Tests
                 Assert.Equal(Enumerable.Range(1, 9).Select(n => n.ToString()), counted);
                 Assert.True(diamond);
                 Assert.True(Shown("Sun"));
+                Assert.True(Shown("PlayerFinish"));
                 Assert.Equal("CoinSprite_Bronze", TestGame.Active<Image>("Bronze").sprite.name);
                 Assert.Null(TestGame.Active<Image>("Silver").sprite);
 

@@ -107,11 +107,12 @@ namespace Assets.Scripts
                 } 
                 else
                 {
-                    // A weight over 1 doubles, e.g. 16.5 becomes 33; a weight of at most 1 gains
-                    // its original weight, so an Operator weight of 1 becomes 2.
+                    // A weight over 1 doubles, e.g. 16.5 becomes 33, up to the 100 the constructors
+                    // share out; a weight of at most 1 gains its original weight, so an Operator
+                    // weight of 1 becomes 2.
                     if (_randoms[i].Value.CurrentProbability > 1)
                     {
-                        _randoms[i].Value.CurrentProbability = _randoms[i].Value.CurrentProbability + _randoms[i].Value.CurrentProbability;
+                        _randoms[i].Value.CurrentProbability = Mathf.Min(_randoms[i].Value.CurrentProbability + _randoms[i].Value.CurrentProbability, 100);
                     }
                     else
                     {

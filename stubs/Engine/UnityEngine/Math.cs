@@ -254,6 +254,7 @@ namespace UnityEngine
         public static float Abs(float f) => System.Math.Abs(f);
         public static float Atan2(float y, float x) => (float)System.Math.Atan2(y, x);
         public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
+        public static float Min(float a, float b) => a < b ? a : b;
 
         /// <summary>Wraps t into [0, length).</summary>
         public static float Repeat(float t, float length) => Clamp(t - (float)System.Math.Floor(t / length) * length, 0f, length);

@@ -6,7 +6,8 @@ namespace Assets.Scripts.Finished
     {
         private Animator animator;
 
-        private void Start()
+        // Awake, so the bird is ready and hidden before FinishedController.Start shows it.
+        private void Awake()
         {
             animator = GetComponent<Animator>();
             gameObject.SetActive(false);

@@ -23,11 +23,13 @@ namespace Assets.Scripts.Highscore
 		}
 
 		/// <summary>
-		/// Resetting to 5 makes the countdown restart cleanly when it is activated again.
+		/// Resetting to 5 and the tick time makes the countdown restart cleanly when it is
+		/// activated again.
 		/// </summary>
 		public void Activate(Action callback)
 		{
 			_Countdown = 5;
+			_NextTime = Time.time;
 			gameObject.SetActive(true);
 			_CallbackAction = callback;
 			if (SoundController.instance != null)
@@ -46,15 +48,15 @@ namespace Assets.Scripts.Highscore
 		private void Update()
 		{
 			// The first tick happens on the first frame after activation, then every 0.75 seconds.
-			if (Time.time >= _NextTime)
+			if (Time.time >= _NextTime && _Countdown >= 0)
 			{
 				Tick();
 				_NextTime = Time.time + _Tick;
 			}
 
-			// After "0" is shown the counter reaches -1 and the object hides itself before the
-			// callback runs.
-			if (_Countdown == -1)
+			// After "0" has been shown for a tick the counter is -1 and the object hides itself
+			// before the callback runs.
+			if (_Countdown == -1 && Time.time >= _NextTime)
 			{
 				gameObject.SetActive(false);
 				if (_CallbackAction != null)

@@ -25,7 +25,7 @@ namespace Assets.Scripts.Highscore
         private float _Speed = 2.0f;
         private float _StartPosition;
         /// <summary>
-        /// Size of the clone pool built in Init; GetPooledObject returns null once all of them are
+        /// Size of the clone pool built in Init; GetPooledObject adds a clone once all of them are
         /// active.
         /// </summary>
         private int _PooledObjectSize = 7;
@@ -43,10 +43,10 @@ namespace Assets.Scripts.Highscore
         public bool Sloved;
 
         /// <summary>
-        /// Shared across every pipe so each pipe type keeps one randomizer; PipeController.Awake
-        /// replaces it for each level.
+        /// Shared across every pipe so each pipe type keeps one randomizer for each task mode;
+        /// PipeController.Awake replaces it for each level.
         /// </summary>
-        public static Dictionary<TypeOfPipe, TaskTypeRandomizer> Randomizers;
+        public static Dictionary<(TypeOfPipe, MathTask.TaskMode), TaskTypeRandomizer> Randomizers;
 
         private Pipe[] _PooledObjects;
         private Vector2 _SavedPosition;
@@ -55,7 +55,7 @@ namespace Assets.Scripts.Highscore
 
         static Pipe()
         {
-            Randomizers = new Dictionary<TypeOfPipe, TaskTypeRandomizer>();
+            Randomizers = new Dictionary<(TypeOfPipe, MathTask.TaskMode), TaskTypeRandomizer>();
             _lastType = MathTask.TaskType.Operator;
         }
 
@@ -80,7 +80,8 @@ namespace Assets.Scripts.Highscore
         }
 
         /// <summary>
-        /// A clone counts as free only while inactive; callers get null when all clones are in use.
+        /// A clone counts as free only while inactive; when all clones are in use the pool grows by
+        /// one clone, made as Init makes them.
         /// </summary>
         public Pipe GetPooledObject()
         {
@@ -90,7 +91,12 @@ namespace Assets.Scripts.Highscore
                     return _PooledObjects[i];
             }
 
-            return null;
+            var obj = Instantiate(this, Vector3.zero, transform.rotation);
+            obj.transform.parent = _PooledObjects[0].transform.parent;
+            obj.ResetAndPreparePipe();
+            _PooledObjects = _PooledObjects.Append(obj).ToArray();
+            _PooledObjectSize++;
+            return obj;
         }
 
         public void Awake()
@@ -247,8 +253,8 @@ namespace Assets.Scripts.Highscore
                     }
 
                     pos.x++;
-                    // Only x is stepped; the answer's y stays as measured at the first position.
-                    nextCurrentMathPosition = new Vector2(pos.x, nextCurrentMathPosition.y);
+                    // The answer steps with the pipe; its y stays as measured at the first position.
+                    nextCurrentMathPosition = new Vector2(nextCurrentMathPosition.x + 1, nextCurrentMathPosition.y);
                 } while (!inSpace);
                 
                 transform.position = new Vector2(pos.x, pos.y);
@@ -334,13 +340,13 @@ namespace Assets.Scripts.Highscore
 
 
             TaskTypeRandomizer randomizer;
-            // The randomizer is built from the first filtered list seen for this pipe type and
-            // then reused, so a later mode's filter has no effect on it.
-            Randomizers.TryGetValue(PipeType, out randomizer);
+            // The randomizer is built from the filtered list of this pipe type and mode, and then
+            // reused for them.
+            Randomizers.TryGetValue((PipeType, taskMode), out randomizer);
             if (randomizer == null)
             {
                 randomizer = new TaskTypeRandomizer(possibleTaskTypes);
-                Randomizers.Add(PipeType, randomizer);
+                Randomizers.Add((PipeType, taskMode), randomizer);
             }
 
             var result = (MathTask.TaskType)randomizer.GetRandom();

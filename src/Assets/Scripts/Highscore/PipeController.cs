@@ -78,7 +78,7 @@ namespace Assets.Scripts.Highscore
             }
 
             var newPos = new Vector3(nexXPos, yPos, pipe.transform.position.z);
-            // Null if every clone of this prefab is in use, which makes ShowPipe throw.
+            // A new clone if every clone of this prefab is in use.
             var freePipe = pipe.GetPooledObject();
 
             freePipe.ShowPipe(_LastPipe, newPos);
@@ -123,7 +123,7 @@ namespace Assets.Scripts.Highscore
 
             _PipePrefabs = new List<Pipe>();
             _CurrentLevel = GameController.CurrentLevel;
-            Pipe.Randomizers = new Dictionary<Pipe.TypeOfPipe,TaskTypeRandomizer>();
+            Pipe.Randomizers = new Dictionary<(Pipe.TypeOfPipe, MathTask.TaskMode), TaskTypeRandomizer>();
         }
 
         /// <summary>

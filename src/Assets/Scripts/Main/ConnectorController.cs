@@ -70,9 +70,13 @@ namespace Assets.Scripts.Main
         ConnectionHelper ReceiveResponse(string identifier, HTTPRequest request, HTTPResponse response)
         {
             var connection = new ConnectionHelper(identifier, request, response);
-            // The entry is dropped when a response arrives, so the next call under that name
-            // starts fresh.
-            Connections.Remove(identifier);
+            // The entry is dropped when its own response arrives, so the next call under that
+            // name starts fresh; a replaced request's late answer leaves the new entry.
+            HTTPRequest pending;
+            if (Connections.TryGetValue(identifier, out pending) && pending == request)
+            {
+                Connections.Remove(identifier);
+            }
 
             return connection;
         }
@@ -104,7 +108,8 @@ namespace Assets.Scripts.Main
             request.ConnectTimeout = TimeSpan.FromSeconds(2);
             request.DisableCache = true;
             request.IsKeepAlive = false;
-            request.AddHeader("Content-Type", "application/json");
+            // The body is the form fields below.
+            request.AddHeader("Content-Type", "application/x-www-form-urlencoded");
             request.AddHeader("Accept", "application/json");
 
             // This check may load the stored token from the save data.
@@ -123,7 +128,7 @@ namespace Assets.Scripts.Main
 
         /// <summary>
         /// Builds key=value pairs joined by "&amp;", so {a:1, b:2} gives "?a=1&amp;b=2" and an
-        /// empty dictionary leaves a bare "?". Keys and values are inserted as given.
+        /// empty dictionary leaves a bare "?". Keys and values are escaped.
         /// </summary>
         public void GetRequest(string serviceUrl, Dictionary<string, string> getData, Action<ConnectionHelper> callback)
         {
@@ -133,7 +138,7 @@ namespace Assets.Scripts.Main
 
             foreach (var item in getData)
             {
-                uri += item.Key + "=" + item.Value;
+                uri += Uri.EscapeDataString(item.Key) + "=" + Uri.EscapeDataString(item.Value);
                 if (count > count_)
                 {
                     uri += "&";

@@ -142,7 +142,8 @@ namespace Assets.Scripts.Main
 
         protected void Awake()
         {
-            // The first instance survives scene loads and becomes the shared Controller.
+            // The first instance survives scene loads and becomes the shared Controller; a later
+            // one is destroyed.
             if (!Controller)
             {
                 DontDestroyOnLoad(gameObject);
@@ -150,17 +151,20 @@ namespace Assets.Scripts.Main
             }
             else if (Controller != this)
             {
-                Destroy(Controller);
+                Destroy(gameObject);
             }
         }
 
         protected void OnDestroy()
         {
             // Runs before Controller is cleared, because Save does nothing without a live
-            // Controller.
+            // Controller; a destroyed duplicate leaves the shared Controller in place.
             Save();
 
-            Controller = null;
+            if (Controller == this)
+            {
+                Controller = null;
+            }
         }
 
         protected void OnDisable()

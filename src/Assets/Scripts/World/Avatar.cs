@@ -80,7 +80,7 @@ namespace Assets.Scripts.World
 
                 case "angle":
                     WorldToUnlock = LevelController.TypeOfWorld.Multiplication;
-                    LevelToUnlock = 9;
+                    LevelToUnlock = 18;
                     break;
 
                 case "bee":

@@ -336,7 +336,8 @@ namespace Assets.Scripts.World
 
         /// <summary>
         /// First level of a combined world opens only when both of its source worlds have their
-        /// given final level at bronze, e.g. Addition 9 and Subtraction 8 for AdditionSubtraction;
+        /// given final level at bronze, e.g. Addition 9 and Subtraction 8 for AdditionSubtraction,
+        /// Multiplication 9 and Division 8 for MultiplicationDivision;
         /// the passed level is one side and the other is looked up in levels.
         /// </summary>
         public bool IsWorldUnlockable(LevelController levelController, List<LevelController> levels)
@@ -357,12 +358,12 @@ namespace Assets.Scripts.World
                             var has =levels.Any(l => l.World == TypeOfWorld.Addition && l.LevelNumber == 9 && l.HasBronze);
                             return has;
                         }
-                        if (World == TypeOfWorld.MultiplicationDivision && levelController.World == TypeOfWorld.Division && levelController.LevelNumber == 9 && levelController.HasBronze)
+                        if (World == TypeOfWorld.MultiplicationDivision && levelController.World == TypeOfWorld.Division && levelController.LevelNumber == 8 && levelController.HasBronze)
                         {
                             var has = levels.Any(l => l.World == TypeOfWorld.Multiplication && l.LevelNumber == 9 && l.HasBronze);
                             return has;
                         }
-                        if (World == TypeOfWorld.MultiplicationDivision && levelController.World == TypeOfWorld.Multiplication && levelController.LevelNumber == 8 && levelController.HasBronze)
+                        if (World == TypeOfWorld.MultiplicationDivision && levelController.World == TypeOfWorld.Multiplication && levelController.LevelNumber == 9 && levelController.HasBronze)
                         {
                             var has = levels.Any(l => l.World == TypeOfWorld.Division && l.LevelNumber == 8 && l.HasBronze);
                             return has;

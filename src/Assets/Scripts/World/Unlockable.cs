@@ -37,8 +37,8 @@ namespace Assets.Scripts.World
 
         public virtual bool IsUnlockedByLevelAmount(int unlockedLevels)
         {
-            // True while the required amount is at least the given count, so larger counts fail.
-            return LevelAmountToUnlock >= unlockedLevels;
+            // True once the given count reaches the required amount.
+            return unlockedLevels >= LevelAmountToUnlock;
         }
 
         public virtual bool IsUnlockedByLevel(LevelController.TypeOfWorld world, int level)

@@ -72,7 +72,7 @@ namespace Assets.Scripts.Highscore.MathTasks
         protected MathTask GenerateDummyResult(int correctResult, List<MathTask> ignoreMathTasks)
         {
             var result = new MathTask(TaskType, Mode);
-            result.MathTaskType = TaskType.Operator;
+            result.MathTaskType = TaskType.Questionmark;
             result.ResultString = GenerateWrongResultString(correctResult, ignoreMathTasks);
             result.Result = int.Parse(result.ResultString);
             return result;

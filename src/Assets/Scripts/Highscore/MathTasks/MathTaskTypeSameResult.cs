@@ -216,12 +216,13 @@ namespace Assets.Scripts.Highscore.MathTasks {
                     number *= -1;
 
                 // The closing term makes lastResult equal task.Result. Both branches give the same
-                // value, task.Result - lastResult.
+                // value, task.Result - lastResult, and its sign picks the printed operator.
                 if ((index != 0 && (lastResult + number) < task.Result) || index == numbersAmount - 1) {
                     if (isCorrectResultPositiv)
                         number = task.Result - lastResult;
                     else
                         number = task.Result + (lastResult * -1);
+                    randomOperator = number < 0 ? "-" : "+";
                 }
 
                 lastResult += number;

@@ -11,6 +11,8 @@ namespace Assets.Scripts.Highscore.Menus {
 
         private string _text;
         private int _counter;
+        private RuntimeAnimatorController _normalController;
+        private bool _normalControllerKept;
 
         protected override void Awake() {
             base.Awake();
@@ -71,9 +73,14 @@ namespace Assets.Scripts.Highscore.Menus {
         }
 
         private void SwithType(BirdMessageType type) {
-            // Normal keeps whatever controller the animator already has.
+            // The controller the menu comes with plays Normal, so Normal reverts an earlier Happy
+            // or Sad swap.
             var animator = GetComponentInChildren<Animator>();
-            var controller = animator.runtimeAnimatorController;
+            if (!_normalControllerKept) {
+                _normalController = animator.runtimeAnimatorController;
+                _normalControllerKept = true;
+            }
+            var controller = _normalController;
 
             switch (type) {
                 case BirdMessageType.Happy:

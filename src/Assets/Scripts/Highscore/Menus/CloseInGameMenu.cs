@@ -12,7 +12,7 @@ namespace Assets.Scripts.Highscore.Menus {
             base.Open(closeAction);
         }
 
-        public virtual void Close() {
+        public override void Close() {
             GameController.UnPauseGame();
             base.Close();
         }

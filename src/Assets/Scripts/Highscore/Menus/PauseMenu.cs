@@ -340,7 +340,7 @@ namespace Assets.Scripts.Highscore.Menus
             }
         }
 
-        public virtual void Close()
+        public override void Close()
         {
             DestroyAdvertisingBanner();
 
@@ -372,10 +372,9 @@ namespace Assets.Scripts.Highscore.Menus
                 return;
             }
 
-            SoundController.instance.PauseMusic(true);
-
             if (Ads.AdsManager.instance.RewardVideo != null)
             {
+                SoundController.instance.PauseMusic(true);
                 Ads.AdsManager.instance.RewardVideo.Show(RewardedAction);
             }
         }

@@ -30,7 +30,8 @@ namespace Assets.Scripts.World.Menus
 		}
 
 		/// <summary>
-		/// The grid has three columns, with the content height based on the number of full rows.
+		/// The grid has three columns, with the content height based on the number of rows, the
+		/// last one counted even when it is not full.
 		/// </summary>
 		void SetAvatarList(){
 
@@ -39,7 +40,7 @@ namespace Assets.Scripts.World.Menus
 			_ScrollHeight = _AreaHeight;
 
 			// Get height..
-			_ScrollHeight = _ItemHeight * ( GenericSingletonClass< AvatarController >.Instance.Avatars.Count / 3 ) + 20;
+			_ScrollHeight = _ItemHeight * ( ( GenericSingletonClass< AvatarController >.Instance.Avatars.Count + 2 ) / 3 ) + 20;
 
 			contentLayoutSizeTransform.anchoredPosition = new Vector2(0, -_ScrollHeight);
 			contentLayoutSizeTransform.localPosition = new Vector2(0, -_ScrollHeight);

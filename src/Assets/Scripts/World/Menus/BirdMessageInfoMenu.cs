@@ -9,6 +9,8 @@ namespace Assets.Scripts.World.Menus
 	{
         public enum BirdMessageType { Normal, Happy, Sad };
 		public Text NotificationText;
+		RuntimeAnimatorController _NormalController;
+		bool _NormalControllerKept;
 
         /// <summary>
         /// The animator has to be swapped before opening so that the correct animation plays.
@@ -22,10 +24,14 @@ namespace Assets.Scripts.World.Menus
         void SwithType( BirdMessageType type ){
 
             Animator animator = this.GetComponentInChildren<Animator>();
-            RuntimeAnimatorController controller = animator.runtimeAnimatorController;
+            // The controller the menu comes with plays Normal, so Normal reverts an earlier Happy
+            // or Sad swap.
+            if (!_NormalControllerKept) {
+                _NormalController = animator.runtimeAnimatorController;
+                _NormalControllerKept = true;
+            }
+            RuntimeAnimatorController controller = _NormalController;
 
-            // Normal leaves the current controller unchanged, so it does not revert an earlier
-            // Happy or Sad swap.
             switch (type)
             {
                 case BirdMessageType.Happy:

@@ -16,9 +16,11 @@ namespace Assets.Scripts.World.Menus
 
         protected override void Awake()
         {
-            // Every WorldMenu's Awake replaces the list, so menus opened before another menu
-            // awakes are forgotten.
-            OpenMenus = new List<string>();
+            // The first WorldMenu to wake makes the list; later ones keep the menus already open.
+            if (OpenMenus == null)
+            {
+                OpenMenus = new List<string>();
+            }
             base.Awake();
         }
 
