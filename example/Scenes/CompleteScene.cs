@@ -23,7 +23,7 @@ namespace Example.Scenes
                 f.Sun = Img("Sun", ui).gameObject;
                 f.Score = Txt("Score", ui);
                 f.Confetti = confetti;
-                // After the controller, so the controller starts first.
+                // Made after the controller, so its Start runs first; the bird readies itself in Awake.
                 Obj("PlayerFinish").With<Animator>().With<PlayerFinish>(out var bird);
                 f.Player = bird;
                 f.Message = product;
