@@ -36,7 +36,7 @@ namespace Assets.Scripts.Highscore
         public static void SaveMe()
         {
             Live.ResetLives();
-            Respan();
+            Respawn();
             // Held false during the countdown so Player.FixedUpdate keeps the body still and input
             // is ignored until the callback sets it back.
             GameStarted = false;
@@ -50,9 +50,9 @@ namespace Assets.Scripts.Highscore
             SoundController.instance.PauseMusic(false);
         }
 
-        private static void Respan()
+        private static void Respawn()
         {
-            Player.Respan();
+            Player.Respawn();
 
             // Pipe speed is 30 plus 5 per speed step above Slow, e.g. Fast gives 40 and
             // VeryVeryFast gives 50; Slow and unknown values keep 30.

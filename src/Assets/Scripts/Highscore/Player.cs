@@ -9,7 +9,7 @@ using UnityEngine.EventSystems;
 namespace Assets.Scripts.Highscore
 {
     /// <summary>
-    /// The flying character. State lives in statics so other classes can call Respan, Shot, Die and
+    /// The flying character. State lives in statics so other classes can call Respawn, Shot, Die and
     /// so on without a reference; only one Player may exist per scene.
     /// </summary>
     public class Player : MonoBehaviour
@@ -97,7 +97,7 @@ namespace Assets.Scripts.Highscore
             return _Player.transform.position;
         }
 
-        public static void Respan()
+        public static void Respawn()
         {
             _Death = false;
 
@@ -106,7 +106,7 @@ namespace Assets.Scripts.Highscore
             _Player.transform.rotation = Quaternion.Euler(new Vector3(0, 0, 0));
             _Player.ChangePlayerState(PlayerState.Idle);
 
-            _Player.StartCoroutine(OnRespan());
+            _Player.StartCoroutine(OnRespawn());
         }
 
         /// <summary>
@@ -223,7 +223,7 @@ namespace Assets.Scripts.Highscore
             _Bullet = Instantiate(_Player.BulletPrefab, Vector3.zero, new Quaternion(0, 0, 0, 0));
             _Bullet.gameObject.SetActive(false);
 
-            // Taken from the scene placement; Respan returns here, not to GetPosition(true).
+            // Taken from the scene placement; Respawn returns here, not to GetPosition(true).
             _StartPosition = transform.position;
         }
 
@@ -557,7 +557,7 @@ namespace Assets.Scripts.Highscore
         /// A 3.5 second blink after respawn; it does not set _IsHit, so collisions still count
         /// during it.
         /// </summary>
-        public static IEnumerator OnRespan()
+        public static IEnumerator OnRespawn()
         {
             Color colorAlpha = Color.white;
             colorAlpha.a = 0.5f;
