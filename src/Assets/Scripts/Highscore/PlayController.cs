@@ -10,7 +10,7 @@ namespace Assets.Scripts.Highscore
 {
     /// <summary>
     /// Scene-level controller for one play session; most members are static and reach the live
-    /// instance through gameController, so they only work while this object exists.
+    /// instance through playController, so they only work while this object exists.
     /// </summary>
     public class PlayController : MonoBehaviour
     {
@@ -19,7 +19,7 @@ namespace Assets.Scripts.Highscore
         public static bool CanDie = true;
         public static bool GameStarted;
 
-        private static PlayController gameController;
+        private static PlayController playController;
 
         public CountDown CountDown;
 
@@ -41,7 +41,7 @@ namespace Assets.Scripts.Highscore
             // is ignored until the callback sets it back.
             GameStarted = false;
 
-            gameController.CountDown.Activate(() =>
+            playController.CountDown.Activate(() =>
             {
                 GameUIController.IngameMenuInstance.Open(true);
                 GameStarted = true;
@@ -89,7 +89,7 @@ namespace Assets.Scripts.Highscore
 
         public static void ShowConfettiEffect(ConfettiController.Mode mode)
         {
-            gameController.Confetti.ShowConfetti(mode, 4f);
+            playController.Confetti.ShowConfetti(mode, 4f);
         }
 
         /// <summary>
@@ -105,7 +105,7 @@ namespace Assets.Scripts.Highscore
             }
 
             LoadWorld();
-            gameController = this;
+            playController = this;
 
             GameController.UnPauseGame();
 
@@ -142,9 +142,9 @@ namespace Assets.Scripts.Highscore
 
         protected void OnDestroy()
         {
-            if (gameController != null)
+            if (playController != null)
             {
-                gameController = null;
+                playController = null;
             }
         }
 
@@ -158,7 +158,7 @@ namespace Assets.Scripts.Highscore
 
         public static void StartGame()
         {
-            gameController.OnStartGame();
+            playController.OnStartGame();
         }
 
         /// <summary>
