@@ -91,12 +91,12 @@ namespace Assets.Scripts.Highscore
                     return _PooledObjects[i];
             }
 
-            var obj = Instantiate(this, Vector3.zero, transform.rotation);
-            obj.transform.parent = _PooledObjects[0].transform.parent;
-            obj.ResetAndPreparePipe();
-            _PooledObjects = _PooledObjects.Append(obj).ToArray();
+            var clone = Instantiate(this, Vector3.zero, transform.rotation);
+            clone.transform.parent = _PooledObjects[0].transform.parent;
+            clone.ResetAndPreparePipe();
+            _PooledObjects = _PooledObjects.Append(clone).ToArray();
             _PooledObjectSize++;
-            return obj;
+            return clone;
         }
 
         public void Awake()
@@ -198,11 +198,11 @@ namespace Assets.Scripts.Highscore
             {
                 // Cloning this already configured pipe copies the tag-derived settings onto every
                 // clone.
-                var obj = Instantiate(this, Vector3.zero, transform.rotation);
-                obj.transform.parent = parent;
+                var clone = Instantiate(this, Vector3.zero, transform.rotation);
+                clone.transform.parent = parent;
                 // Leaves the clone inactive so it starts out free in the pool.
-                obj.ResetAndPreparePipe();
-                _PooledObjects[i] = obj;
+                clone.ResetAndPreparePipe();
+                _PooledObjects[i] = clone;
             }
         }
 
