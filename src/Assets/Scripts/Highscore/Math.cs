@@ -57,8 +57,7 @@ namespace Assets.Scripts.Highscore
 			{
 				// Drops the last character of the task string and shows * as x and / as ÷, so
 				// "3*4=" becomes "3x4".
-				var text = Task.TaskString.Remove(Task.TaskString.Length - 1).Replace('*', 'x').Replace('/', '÷');
-				_textMesh.text = text;
+				_textMesh.text = Task.TaskString.Remove(Task.TaskString.Length - 1).Replace('*', 'x').Replace('/', '÷');
 			}
 			else if (Task.MathTaskMode == MathTask.TaskMode.ButtonIsTask)
 			{

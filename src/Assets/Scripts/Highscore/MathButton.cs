@@ -30,9 +30,8 @@ namespace Assets.Scripts.Highscore
 
 			if (task.MathTaskMode == MathTask.TaskMode.PipeIsTask)
 			{
-			    var result = task.ResultString;
                 // Line breaks become spaces so the result fits on one button line.
-                _buttonText.text = result.Replace("\n", " ").Replace('*', 'x').Replace('/', '÷');
+                _buttonText.text = task.ResultString.Replace("\n", " ").Replace('*', 'x').Replace('/', '÷');
 			}
 			else if (task.MathTaskMode == MathTask.TaskMode.ButtonIsTask)
 			{
