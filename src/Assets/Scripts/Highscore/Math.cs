@@ -113,7 +113,7 @@ namespace Assets.Scripts.Highscore
 				_prefabTextMesh.color = _taskResolvedColor;
 				_animator.SetTrigger("Explosion");
 
-				var explosion = Instantiate(_textPrefab, pos, transform.rotation) as GameObject;
+				var explosion = Instantiate(_textPrefab, pos, transform.rotation);
 				explosion.transform.parent = gameObject.transform;
 				// The floating text lasts as long as the current animator state, read right after
 				// the Explosion trigger.
