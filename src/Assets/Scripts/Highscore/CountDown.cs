@@ -34,7 +34,7 @@ namespace Assets.Scripts.Highscore
 			_CallbackAction = callback;
 			if (SoundController.instance != null)
 			{
-				SoundController.instance.PlaySingle(Sounds.CountDown, 0.5f);
+				SoundController.instance.PlaySingle(Sounds.CountDown, _StartDelay);
 
 			}
 		}
