@@ -89,7 +89,7 @@ public class PlayerController : MonoBehaviour
         {
             _Animator.SetInteger(_AnimFlap, 1);
             _CurrentPlayerState = PlayerState.Flapping;
-            SoundController.instance.PlayRe(Assets.Scripts.World.Sounds.Flap);
+            SoundController.instance.PlayRepeat(Assets.Scripts.World.Sounds.Flap);
         }
 
         float step = _Speed * Time.deltaTime;
@@ -107,7 +107,7 @@ public class PlayerController : MonoBehaviour
             _Animator.SetInteger(_AnimFlap, 0);
             transform.localScale = _PlayerScale;
             _CurrentPlayerState = PlayerState.Idle;
-            SoundController.instance.StopRe();
+            SoundController.instance.StopRepeat();
             OnPositionReached(null);
         }
         else

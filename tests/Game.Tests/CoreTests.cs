@@ -87,7 +87,7 @@ namespace Game.Tests
                 s.StopAll();
                 s.PlaySingle(Sounds.ButtonClick);
                 s.PlaySingle2(Sounds.NewMedal);
-                s.PlayRe(Sounds.Flap);
+                s.PlayRepeat(Sounds.Flap);
                 s.PlayMusic(Sounds.BackgroundMusic);
                 Assert.Equal(new[] { sound, sound, sound, music }, sources.Select(a => a.isPlaying));
                 s.PauseMusic(true);

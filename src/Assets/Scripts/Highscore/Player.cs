@@ -139,7 +139,7 @@ namespace Assets.Scripts.Highscore
         {
             if (SoundController.instance != null)
             {
-                SoundController.instance.StopRe();
+                SoundController.instance.StopRepeat();
             }
 
             if (_Death)
@@ -188,7 +188,7 @@ namespace Assets.Scripts.Highscore
             {
                 if (SoundController.instance != null)
                 {
-                    SoundController.instance.PlayRe(Sounds.Flap);
+                    SoundController.instance.PlayRepeat(Sounds.Flap);
                 }
             }
 
@@ -199,7 +199,7 @@ namespace Assets.Scripts.Highscore
         {
             if (SoundController.instance != null)
             {
-                SoundController.instance.StopRe();
+                SoundController.instance.StopRepeat();
             }
 
             _Player.ChangePlayerState(PlayerState.Idle);

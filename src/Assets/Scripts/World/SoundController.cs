@@ -62,9 +62,9 @@ namespace Assets.Scripts.World
         }
 
         /// <summary>
-        /// Loops the clip until StopRe; calling again with the playing clip keeps it running.
+        /// Loops the clip until StopRepeat; calling again with the playing clip keeps it running.
         /// </summary>
-        public void PlayRe(AudioClip clip)
+        public void PlayRepeat(AudioClip clip)
         {
             if (!GameController.Sound || (_Repeat.isPlaying && _Repeat.clip == clip))
             {
@@ -75,7 +75,7 @@ namespace Assets.Scripts.World
             _Repeat.Play();
         }
 
-        public void StopRe()
+        public void StopRepeat()
         {
             _Repeat.Stop();
         }
