@@ -350,23 +350,19 @@ namespace Assets.Scripts.World
                     {
                         if (World == TypeOfWorld.AdditionSubtraction && levelController.World == TypeOfWorld.Addition && levelController.LevelNumber == 9 && levelController.HasBronze)
                         {
-                            var has = levels.Any(l => l.World == TypeOfWorld.Subtraction && l.LevelNumber == 8 && l.HasBronze);
-                            return has;
+                            return levels.Any(l => l.World == TypeOfWorld.Subtraction && l.LevelNumber == 8 && l.HasBronze);
                         }
                         if (World == TypeOfWorld.AdditionSubtraction && levelController.World == TypeOfWorld.Subtraction && levelController.LevelNumber == 8 && levelController.HasBronze)
                         {
-                            var has =levels.Any(l => l.World == TypeOfWorld.Addition && l.LevelNumber == 9 && l.HasBronze);
-                            return has;
+                            return levels.Any(l => l.World == TypeOfWorld.Addition && l.LevelNumber == 9 && l.HasBronze);
                         }
                         if (World == TypeOfWorld.MultiplicationDivision && levelController.World == TypeOfWorld.Division && levelController.LevelNumber == 8 && levelController.HasBronze)
                         {
-                            var has = levels.Any(l => l.World == TypeOfWorld.Multiplication && l.LevelNumber == 9 && l.HasBronze);
-                            return has;
+                            return levels.Any(l => l.World == TypeOfWorld.Multiplication && l.LevelNumber == 9 && l.HasBronze);
                         }
                         if (World == TypeOfWorld.MultiplicationDivision && levelController.World == TypeOfWorld.Multiplication && levelController.LevelNumber == 9 && levelController.HasBronze)
                         {
-                            var has = levels.Any(l => l.World == TypeOfWorld.Division && l.LevelNumber == 8 && l.HasBronze);
-                            return has;
+                            return levels.Any(l => l.World == TypeOfWorld.Division && l.LevelNumber == 8 && l.HasBronze);
                         }
                         // The four-operator world needs only level 9 of MultiplicationDivision.
                         if (World == TypeOfWorld.AdditionSubtractionMultiplicationDivision && levelController.World == TypeOfWorld.MultiplicationDivision && levelController.LevelNumber == 9 && levelController.HasBronze)
