@@ -134,8 +134,7 @@ namespace Assets.Scripts.World
                     // A level with no saved entry keeps its scene defaults.
                     Level savedLevel = levels.FirstOrDefault(l => level.World == l.World && level.LevelNumber == l.LevelNumber);
                     if( savedLevel != null){
-                        bool isUnlocked = level.Score > 0 || IsUnlockable(level);
-                        level.IsUnlocked = isUnlocked;
+                        level.IsUnlocked = level.Score > 0 || IsUnlockable(level);
 
                         if(canUpdateLevel)
                             level.UpdateLevel(savedLevel);
