@@ -15,7 +15,7 @@ namespace Assets.Scripts.World
     public class LevelsController : MonoBehaviour
     {
         // Events
-        public delegate void ReadyEvent (object sender, LevelController.LevelInfo param);
+        public delegate void ReadyEvent (object sender, LevelController.LevelInfo finishedLevel);
 
         // Events
         public event ReadyEvent LevelsReady;
