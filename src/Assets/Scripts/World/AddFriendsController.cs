@@ -124,7 +124,7 @@ namespace Assets.Scripts.World {
                 // stays continuous over the shown rows.
                 if (String.IsNullOrEmpty(u.Identifier)) continue;
                 itemTransform = new Vector2(itemTransform.x, itemTransform.y - _ItemHeight);
-                Transform friendEntry = (Transform)Instantiate(UserEntry, itemTransform, Quaternion.identity);
+                Transform friendEntry = Instantiate(UserEntry, itemTransform, Quaternion.identity);
                 friendEntry.transform.SetParent(FriendsHolder, false);
                 UserEntry _Entry = friendEntry.gameObject.GetComponent<UserEntry>();
                 _Entry.SetUser(u, i % 2 == 0);
