@@ -126,8 +126,8 @@ namespace Assets.Scripts.World {
                 itemTransform = new Vector2(itemTransform.x, itemTransform.y - _ItemHeight);
                 Transform friendEntry = Instantiate(UserEntry, itemTransform, Quaternion.identity);
                 friendEntry.transform.SetParent(FriendsHolder, false);
-                UserEntry _Entry = friendEntry.gameObject.GetComponent<UserEntry>();
-                _Entry.SetUser(u, i % 2 == 0);
+                UserEntry entry = friendEntry.gameObject.GetComponent<UserEntry>();
+                entry.SetUser(u, i % 2 == 0);
                 friendEntry.gameObject.SetActive(true);
                 i++;
             }
