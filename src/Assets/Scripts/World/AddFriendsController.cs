@@ -178,10 +178,10 @@ namespace Assets.Scripts.World {
 
         public void OnPlayerIdChanged()
         {
-            Regex regex1 = new Regex(@"[-]");
+            Regex dashRegex = new Regex(@"[-]");
             // A drop in the dash count means the user just erased a dash; the last group then gets
             // no new dash, otherwise the dash would reappear immediately.
-            bool deleted = regex1.Matches(PlayerIdField.text).Count < regex1.Matches(_PlayerId).Count;
+            bool deleted = dashRegex.Matches(PlayerIdField.text).Count < dashRegex.Matches(_PlayerId).Count;
             Regex regex = new Regex(@"[0-9A-Za-z]");
             string playerIdWithoutDash = String.Empty;
             MatchCollection colection = regex.Matches(PlayerIdField.text);
@@ -192,9 +192,9 @@ namespace Assets.Scripts.World {
             // Assigned before the dashes are reinserted; it is overwritten below, so the dash
             // count compared next time is that of the final formatted text.
             _PlayerId = playerIdWithoutDash;
-            Regex regex2 = new Regex(@"[0-9A-Za-z]{3}");
+            Regex groupRegex = new Regex(@"[0-9A-Za-z]{3}");
             int j = 3;
-            var matches = regex2.Matches(playerIdWithoutDash);
+            var matches = groupRegex.Matches(playerIdWithoutDash);
             int z = 1;
             foreach (Match match in matches)
             {
