@@ -193,20 +193,20 @@ namespace Assets.Scripts.World {
             // count compared next time is that of the final formatted text.
             _PlayerId = playerIdWithoutDash;
             Regex groupRegex = new Regex(@"[0-9A-Za-z]{3}");
-            int j = 3;
+            int offset = 3;
             var matches = groupRegex.Matches(playerIdWithoutDash);
-            int z = 1;
+            int groupNumber = 1;
             foreach (Match match in matches)
             {
-                if (!(deleted && matches.Count == z)) {
-                    // Each inserted dash shifts later positions by one, so the offset j grows with
+                if (!(deleted && matches.Count == groupNumber)) {
+                    // Each inserted dash shifts later positions by one, so the offset grows with
                     // every group: groups at 0 and 3 get dashes at 3 and 7, e.g. "ABCDEF" becomes
                     // "ABC-DEF-".
-                    playerIdWithoutDash = playerIdWithoutDash.Insert(match.Index + j, @"-");
+                    playerIdWithoutDash = playerIdWithoutDash.Insert(match.Index + offset, @"-");
                 }
                 PlayerIdField.MoveTextEnd(false);
-                j++;
-                z++;
+                offset++;
+                groupNumber++;
             }
 
             // Eleven characters is the length of three groups of three plus two dashes; setting
