@@ -61,7 +61,7 @@ namespace Assets.Scripts.World.Menus
 					start = new Vector2( start.x + _ItemWidth , start.y );
 				}
 
-				Transform achievementRow = Instantiate( AvatarPrefab, start, Quaternion.identity) as Transform;
+				Transform achievementRow = Instantiate( AvatarPrefab, start, Quaternion.identity);
 				// Passing false keeps the computed local position instead of world coordinates.
 				achievementRow.transform.SetParent(AvatarHolder, false);
 				AvatarEntry achievement = achievementRow.GetComponent<AvatarEntry>();
