@@ -61,11 +61,11 @@ namespace Assets.Scripts.World.Menus
 					start = new Vector2( start.x + _ItemWidth , start.y );
 				}
 
-				Transform achievementRow = Instantiate( AvatarPrefab, start, Quaternion.identity);
+				Transform avatarRow = Instantiate( AvatarPrefab, start, Quaternion.identity);
 				// Passing false keeps the computed local position instead of world coordinates.
-				achievementRow.transform.SetParent(AvatarHolder, false);
-				AvatarEntry achievement = achievementRow.GetComponent<AvatarEntry>();
-				achievement.Init( avatar, SelectAvatar );
+				avatarRow.transform.SetParent(AvatarHolder, false);
+				AvatarEntry avatarEntry = avatarRow.GetComponent<AvatarEntry>();
+				avatarEntry.Init( avatar, SelectAvatar );
 
 				i += 1;
 			}
