@@ -180,12 +180,12 @@ namespace Assets.Scripts.World
                     || Input.GetTouch(1).phase == TouchPhase.Ended || Input.GetTouch(1).phase == TouchPhase.Canceled)
                 {
 
-                    var t = Input.GetTouch(0);
-                    var t1 = Input.GetTouch(1);
+                    var touchZero = Input.GetTouch(0);
+                    var touchOne = Input.GetTouch(1);
 
                     // Touch is a struct, so these assignments only change local copies.
-                    t.phase = TouchPhase.Canceled;
-                    t1.phase = TouchPhase.Canceled;
+                    touchZero.phase = TouchPhase.Canceled;
+                    touchOne.phase = TouchPhase.Canceled;
 
                     _OnZoom = false;
                 }
