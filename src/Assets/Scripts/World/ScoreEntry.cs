@@ -86,12 +86,12 @@ namespace Assets.Scripts.World
                 ColorUtility.TryParseHtmlString("#b19973", out col);
                 Background.color = col;
 
-                Color col2;
-                ColorUtility.TryParseHtmlString("#f5edcf", out col2);
+                Color textColor;
+                ColorUtility.TryParseHtmlString("#f5edcf", out textColor);
 
-                RankText.color = col2;
-                PlayerText.color = col2;
-                ScoreText.color = col2;
+                RankText.color = textColor;
+                PlayerText.color = textColor;
+                ScoreText.color = textColor;
             }
         }
 
