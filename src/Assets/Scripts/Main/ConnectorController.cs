@@ -134,16 +134,16 @@ namespace Assets.Scripts.Main
         {
             var uri = String.Empty;
             var count = getData.Count;
-            var count_ = 1;
+            var position = 1;
 
             foreach (var item in getData)
             {
                 uri += Uri.EscapeDataString(item.Key) + "=" + Uri.EscapeDataString(item.Value);
-                if (count > count_)
+                if (count > position)
                 {
                     uri += "&";
                 }
-                count_++;
+                position++;
             }
             var request = new HTTPRequest(new Uri(_URL + "/" + serviceUrl + "?" + uri), HTTPMethods.Get, (req, resp) =>
             {
