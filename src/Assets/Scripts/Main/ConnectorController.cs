@@ -182,9 +182,8 @@ namespace Assets.Scripts.Main
                 request.AddHeader("Authorization", "Bearer " + AuthController.Token);
             }
 
-            var json = jsonString;
             // The body is the JSON string encoded as UTF-8 bytes.
-            request.RawData = Encoding.UTF8.GetBytes(json);
+            request.RawData = Encoding.UTF8.GetBytes(jsonString);
 
             SendRequests(serviceUrl, request);
 
