@@ -71,7 +71,7 @@ namespace Assets.Scripts.Main
         static void AuthCompleted(ConnectionHelper connection, Action<bool, TokenResponse> callback)
         {
 
-            var _Success = false;
+            var success = false;
             var response = new TokenResponse();
 
             if (connection.Successful && connection.Response != null)
@@ -86,7 +86,7 @@ namespace Assets.Scripts.Main
                 else if (string.IsNullOrEmpty(response.error) && !string.IsNullOrEmpty(response.token))
                 {
                     Token = response.token;
-                    _Success = true;
+                    success = true;
                     Save();
                     Debug.Log("Connected");
                 }
@@ -97,7 +97,7 @@ namespace Assets.Scripts.Main
 
                 // Runs for every HTTP success, including undecodable replies or server errors,
                 // with the flag false in those cases.
-                callback(_Success, response);
+                callback(success, response);
                 Save();
             }
             else
