@@ -71,7 +71,7 @@ namespace Assets.Scripts.Main
         }
 
         private static Assets.Scripts.Model.User GetSaveData() {
-            var model = new User {
+            return new User {
                 Name = UserName,
                 Avatar = Avatar,
                 Diamonds = GameController.Diamonds,
@@ -79,7 +79,6 @@ namespace Assets.Scripts.Main
                 ServerVersion = ServerVersion,
                 Identifier = Identifier
             };
-            return model;
         }
 
         public static void Save(bool online = true) {
