@@ -95,13 +95,13 @@ public class PlayerController : MonoBehaviour
         float step = _Speed * Time.deltaTime;
 
         transform.position = Vector3.MoveTowards(transform.position, _NewPos, step);
-        float distanceCovered = Vector3.Distance(transform.position, _NewPos);
+        float distanceLeft = Vector3.Distance(transform.position, _NewPos);
 
 
 
         // Arrival tolerance; the callback fires after Move is cleared, so a handler calling
         // FlapToPosition starts its flight.
-        if (distanceCovered < 0.01f)
+        if (distanceLeft < 0.01f)
         {
             Move = false;
             _Animator.SetInteger(_AnimFlap, 0);
