@@ -80,7 +80,7 @@ public class PlayerController : MonoBehaviour
     }
 
     private static readonly Quaternion _RotationZero = Quaternion.Euler(0, 0, 0);
-    private static readonly Quaternion _RotationOneEight = Quaternion.Euler(0, 180, 0);
+    private static readonly Quaternion _RotationOneEighty = Quaternion.Euler(0, 180, 0);
 
     private void Flap()
     {
@@ -120,7 +120,7 @@ public class PlayerController : MonoBehaviour
             }
             else
             {
-                transform.rotation = _RotationOneEight;
+                transform.rotation = _RotationOneEighty;
             }
         }
 
