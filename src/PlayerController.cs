@@ -152,7 +152,6 @@ public class PlayerController : MonoBehaviour
         _NewPos = position;
 
         Vector3 playerPos = playerController.transform.position;
-        Vector3 scale = playerController.transform.localScale;
 
         playerController._Distance = Vector3.Distance(playerPos, _NewPos);
 
