@@ -26,12 +26,12 @@ namespace Tiny {
             {
                 return default(T);
             }
-            var o = JsonParser.ParseValue(json);
-            if (o == null)
+            var jsonObject = JsonParser.ParseValue(json);
+            if (jsonObject == null)
             {
                 return default(T);
             }
-            return JsonMapper.DecodeJsonObject<T>(o);
+            return JsonMapper.DecodeJsonObject<T>(jsonObject);
         }
 
 
