@@ -16,7 +16,7 @@ namespace Assets.Scripts.Highscore
         public MathTask task;
         AudioClip _AudioPoint;
         AudioClip _AudioHit;
-        AudioClip _Awake;
+        AudioClip _AudioFire;
 
         /// <summary>
         /// False only during the first OnEnable, so the fire sound is skipped the first time the
@@ -33,13 +33,13 @@ namespace Assets.Scripts.Highscore
         {
             _AudioPoint = Resources.Load<AudioClip>("Sound/131660__sounds-a__game-sound-correct");
             _AudioHit = Resources.Load<AudioClip>("Sound/49965__sounds-b__studs-moln-v3");
-            _Awake = Resources.Load<AudioClip>("Sound/257234__sounds-c__fire-shot");
+            _AudioFire = Resources.Load<AudioClip>("Sound/257234__sounds-c__fire-shot");
         }
         private void OnEnable()
         {
             if (_Loaded && SoundController.instance != null)
             {
-                SoundController.instance.PlaySingle(_Awake, 0);
+                SoundController.instance.PlaySingle(_AudioFire, 0);
             }
             SetShotSpeed();
             // Each enable starts a new two-second lifetime. Unity stops a coroutine when its
