@@ -60,8 +60,6 @@ namespace Assets.Scripts.Highscore
                     GameController.Diamonds++;
                     GameUIController.ShowProductMessage(1, ProductMessage.ProductType.Diamond);
 
-                    // ShowLevelUnlocked must stay last in this sequence, as the existing note
-                    // says.
                     GameUIController.ShowLevelUnlocked(); // important to last in this call sequence
                 }
             }
