@@ -473,17 +473,15 @@ namespace Assets.Scripts.Highscore.MathTasks {
         protected void GenerateDivisorAndCounter(out int counter, out int divisor) {
             divisor = GenerateRandomNumberForMultiplication(0);
             int multiplier = GenerateRandomNumberForMultiplication(0);
-            int temp = divisor * multiplier;
 
-            counter = temp;
+            counter = divisor * multiplier;
         }
 
         protected int GenerateRandomNumberForMultiplication(int currentResult) {
             int min = 0, max = 0;
             GetMinAndMaxForMultiplication(out min, out max, currentResult);
             // The int overload of Random.Range excludes its upper bound, hence max + 1.
-            int temp = UnityEngine.Random.Range(min, max + 1);
-            return temp;
+            return UnityEngine.Random.Range(min, max + 1);
         }
 
         protected int GenerateRandomNumberForDivision() {
@@ -505,8 +503,7 @@ namespace Assets.Scripts.Highscore.MathTasks {
                     max = tMax;
             }
 
-            int temp = UnityEngine.Random.Range(min.Value, max.Value + 1);
-            return temp;
+            return UnityEngine.Random.Range(min.Value, max.Value + 1);
         }
 
         protected int GenerateRandomNumber(int? min = null, int? max = null, int? result = null) {
@@ -522,8 +519,7 @@ namespace Assets.Scripts.Highscore.MathTasks {
                     max = tMax;
             }
 
-            int temp = UnityEngine.Random.Range(min.Value, max.Value + 1);
-            return temp;
+            return UnityEngine.Random.Range(min.Value, max.Value + 1);
         }
 
         /// <summary>
