@@ -30,8 +30,7 @@ namespace Assets.Scripts.Highscore.MathTasks
 
         public int CalculateNeededButtons()
         {
-            var neededButtons = 1;
-            return neededButtons;           
+            return 1;
         }
         protected override MathTask GenMathTask(List<List<string>> preparedOperators, int? startResult)
         {

@@ -19,8 +19,7 @@ namespace Assets.Scripts.Highscore.MathTasks
 
         public int CalculateNeededButtons()
         {
-            var neededButtons = 3;
-            return neededButtons;
+            return 3;
         }
 
         public override List<MathTask> GenerateMathTasksForPipe(int mathTaskAmount, int maxTaskLength)

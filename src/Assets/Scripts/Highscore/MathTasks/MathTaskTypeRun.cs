@@ -68,8 +68,7 @@ namespace Assets.Scripts.Highscore.MathTasks
 
         public int CalculateNeededButtons()
         {
-            var neededButtons = 1;
-            return neededButtons;
+            return 1;
         }
 
         protected MathTask GenerateTask()

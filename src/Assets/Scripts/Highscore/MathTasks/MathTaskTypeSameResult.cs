@@ -425,9 +425,7 @@ namespace Assets.Scripts.Highscore.MathTasks {
         /// Buttons per round: the correct task plus two distractors.
         /// </summary>
         public int CalculateNeededButtons() {
-            int toReturn = 3;
-
-            return toReturn;
+            return 3;
         }
 
         #endregion
