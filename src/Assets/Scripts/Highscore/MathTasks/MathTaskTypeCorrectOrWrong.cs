@@ -61,7 +61,7 @@ namespace Assets.Scripts.Highscore.MathTasks {
         /// show a wrong result and are labelled wrong.
         /// </summary>
         private MathTask GenerateResult(MathTask task) {
-            bool subTask = false;
+            bool withPlus = false;
             for (int i = 0; i < task.Numbers.Count; i++) {
                 if (task.Operators.Count > i) {
                     task.TaskString += task.Operators[i] + "\n";
@@ -86,7 +86,7 @@ namespace Assets.Scripts.Highscore.MathTasks {
             task.TaskString += "=\n" + task.Result + "\n";
 
             // Removes the leading "+" together with its line break.
-            if (task.TaskString[0] == '+' && !subTask) {
+            if (task.TaskString[0] == '+' && !withPlus) {
                 task.TaskString = task.TaskString.Remove(0, 2);
             }
             return task;

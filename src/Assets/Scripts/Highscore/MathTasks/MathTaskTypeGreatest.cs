@@ -42,7 +42,7 @@ namespace Assets.Scripts.Highscore.MathTasks {
         }
 
         private MathTask GenerateResult(MathTask task) {
-            bool subTask = false;
+            bool withPlus = false;
             for (int i = 0; i < task.Numbers.Count; i++) {
                 if (task.Operators.Count > i) {
                     task.TaskString += task.Operators[i] + "\n";
@@ -57,7 +57,7 @@ namespace Assets.Scripts.Highscore.MathTasks {
             // than checking one.
             task.ResultString = ">";
 
-            if (task.TaskString[0] == '+' && !subTask) {
+            if (task.TaskString[0] == '+' && !withPlus) {
                 task.TaskString = task.TaskString.Remove(0, 2);
             }
             return task;

@@ -74,7 +74,7 @@ namespace Assets.Scripts.Highscore.MathTasks {
         /// "+",3,"-",1 that is "+\n3\n-\n1\n".
         /// </summary>
         private MathTask GenerateResult(MathTask task) {
-            var isDivisionTest = false;
+            var withPlus = false;
             for (var i = 0; i < task.Numbers.Count; i++) {
                 if (task.Operators.Count > i)
                     task.TaskString += task.Operators[i] + "\n";
@@ -84,7 +84,7 @@ namespace Assets.Scripts.Highscore.MathTasks {
             
             // Strips a leading "+\n" (two chars) so the first number stands alone. Indexing [0]
             // throws if TaskString is still empty, for example when there are no numbers.
-            if (task.TaskString[0] == '+' && !isDivisionTest)
+            if (task.TaskString[0] == '+' && !withPlus)
                 task.TaskString = task.TaskString.Remove(0, 2);
             return task;
         }

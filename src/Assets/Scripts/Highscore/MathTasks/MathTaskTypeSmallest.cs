@@ -41,7 +41,7 @@ namespace Assets.Scripts.Highscore.MathTasks {
         }
 
         private MathTask GenerateResult(MathTask task) {
-            var isDivisionTest = false;
+            var withPlus = false;
             for (var i = 0; i < task.Numbers.Count; i++) {
                 if (task.Operators.Count > i)
                     task.TaskString += task.Operators[i] + "\n";
@@ -50,7 +50,7 @@ namespace Assets.Scripts.Highscore.MathTasks {
             }
             // Every task shows "<" as its result.
             task.ResultString = "<";
-            if (task.TaskString[0] == '+' && !isDivisionTest)
+            if (task.TaskString[0] == '+' && !withPlus)
                 task.TaskString = task.TaskString.Remove(0, 2);
             return task;
         }
