@@ -36,13 +36,13 @@ namespace Assets.Scripts.Highscore.MathTasks {
 
             // The list must contain a task flagged correct. The returned pair always puts the
             // "correct" answer first and "wrong" second.
-            MathTask t = mathTaks.FirstOrDefault(task => task.IsCorrectTask);
-            if (t.ResultString == _correctText) {
-                tasks.Add(t);
+            MathTask correctTask = mathTaks.FirstOrDefault(task => task.IsCorrectTask);
+            if (correctTask.ResultString == _correctText) {
+                tasks.Add(correctTask);
                 tasks.Add(GenerateDummyResult(_wrongText));
             } else {
                 tasks.Add(GenerateDummyResult(_correctText));
-                tasks.Add(t);
+                tasks.Add(correctTask);
             }
 
             return tasks;
