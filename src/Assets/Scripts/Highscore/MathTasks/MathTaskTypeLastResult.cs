@@ -36,9 +36,9 @@ namespace Assets.Scripts.Highscore.MathTasks
         {
             var result = new MathTask(TaskType, Mode);
             var first = true;
-            foreach (var numberString in preparedOperators)
+            foreach (var operatorGroup in preparedOperators)
             {
-                var op = numberString.FirstOrDefault();
+                var op = operatorGroup.FirstOrDefault();
                 var curNumbers = new List<int>();
                 // A running value of 1 or less could go negative or to zero by subtraction, so the
                 // operator is switched to addition.
@@ -69,7 +69,7 @@ namespace Assets.Scripts.Highscore.MathTasks
                 switch (op)
                 {
                     case "+":
-                        curNumbers = GenAddition(numberString.Count, startResult);
+                        curNumbers = GenAddition(operatorGroup.Count, startResult);
                         // The first group must begin with the carried value, so slot 0 is
                         // overwritten with it.
                         if (first)
@@ -81,7 +81,7 @@ namespace Assets.Scripts.Highscore.MathTasks
                         break;
 
                     case "-":
-                        curNumbers = GenSubtraction(numberString.Count, startResult);
+                        curNumbers = GenSubtraction(operatorGroup.Count, startResult);
                         if (first)
                         {
                             // The carried value replaces the first zero in the list; FindIndex
@@ -95,7 +95,7 @@ namespace Assets.Scripts.Highscore.MathTasks
                         break;
 
                     case "*":
-                        curNumbers = GenMultiplication(numberString.Count, startResult);
+                        curNumbers = GenMultiplication(operatorGroup.Count, startResult);
 
                         if (first)
                         {
@@ -106,7 +106,7 @@ namespace Assets.Scripts.Highscore.MathTasks
 
                         break;
                     case "/":
-                        curNumbers = GenDivision(numberString.Count, startResult);
+                        curNumbers = GenDivision(operatorGroup.Count, startResult);
                         if (first)
                         {
                             curNumbers[curNumbers.FindIndex(ind => ind.Equals(0))] = (int)startResult;
