@@ -122,8 +122,7 @@ namespace Assets.Scripts.Highscore.MathTasks
 
                 // One operator for each number, all the same, so that Operators and Numbers line
                 // up by index.
-                IEnumerable<string> opRange = Enumerable.Range(1, curNumbers.Count).Select(i => op);
-                result.Operators.AddRange(opRange);
+                result.Operators.AddRange(Enumerable.Range(1, curNumbers.Count).Select(i => op));
 
                 first = false;
             }
