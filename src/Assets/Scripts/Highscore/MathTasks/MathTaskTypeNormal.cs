@@ -159,14 +159,14 @@ namespace Assets.Scripts.Highscore.MathTasks
                 else if (_Results.Count == 1 && resultMode== ResultMode.WrongTen)
                 {
 
-                    var korrektT = _Results[0];
+                    var firstWrongResult = _Results[0];
                     if (resultTempAdd == 0)
                     {
-                        wrongResult = korrektT + 10;
+                        wrongResult = firstWrongResult + 10;
                     }
                     else
                     {
-                        wrongResult = korrektT - 10;
+                        wrongResult = firstWrongResult - 10;
                     }
                 }
                 else
