@@ -106,13 +106,13 @@ namespace Assets.Scripts.Highscore.MathTasks
             // The hidden index is 1 to Count-1, because index 0 is the leading sign that gets
             // stripped; with a single operator, Range(1,1) returns 1, which equals Count and hides
             // "=".
-            var operatorCount = rnd > 1 ? Convert.ToInt32(UnityEngine.Random.Range(1, task.Operators.Count)) : task.Operators.Count;
+            var hiddenIndex = rnd > 1 ? Convert.ToInt32(UnityEngine.Random.Range(1, task.Operators.Count)) : task.Operators.Count;
 
             for (var i = 0; i < task.Numbers.Count; i++)
             {
                 if (task.Operators.Count > i)
                 {
-                    if (operatorCount == i)
+                    if (hiddenIndex == i)
                     {
                         numbersBeginning += "?" + "\n";
                         task.ResultString = task.Operators[i];
@@ -128,7 +128,7 @@ namespace Assets.Scripts.Highscore.MathTasks
                 }
             }
             // Hidden index past the last operator means the "=" sign itself is the answer.
-            if (operatorCount == task.Operators.Count)
+            if (hiddenIndex == task.Operators.Count)
             {
                 task.TaskString = numbersBeginning + "?\n" + task.Result + "\n";
                 task.ResultString = "=";
@@ -157,9 +157,9 @@ namespace Assets.Scripts.Highscore.MathTasks
         private string GenerateWrongResultString(List<MathTask> ignoreMathTasks)
         {
             var ignoreResults = new List<string>();
-            foreach (var curOp in ignoreMathTasks)
+            foreach (var ignoreTask in ignoreMathTasks)
             {
-                ignoreResults.Add(curOp.ResultString);
+                ignoreResults.Add(ignoreTask.ResultString);
             }
             // Distinct is needed because List.Remove removes only the first match.
             ignoreResults = ignoreResults.Distinct().ToList();
