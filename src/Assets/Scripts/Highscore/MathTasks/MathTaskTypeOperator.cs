@@ -106,7 +106,7 @@ namespace Assets.Scripts.Highscore.MathTasks
             // The hidden index is 1 to Count-1, because index 0 is the leading sign that gets
             // stripped; with a single operator, Range(1,1) returns 1, which equals Count and hides
             // "=".
-            var hiddenIndex = rnd > 1 ? Convert.ToInt32(UnityEngine.Random.Range(1, task.Operators.Count)) : task.Operators.Count;
+            var hiddenIndex = rnd > 1 ? UnityEngine.Random.Range(1, task.Operators.Count) : task.Operators.Count;
 
             for (var i = 0; i < task.Numbers.Count; i++)
             {
