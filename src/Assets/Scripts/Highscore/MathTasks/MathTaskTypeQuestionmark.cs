@@ -82,7 +82,7 @@ namespace Assets.Scripts.Highscore.MathTasks
             var withPlus = false;
             string numbersBeginning = string.Empty;
             // Can pick index 0, the leading number, since its operator is stripped afterward.
-            var numberCount = UnityEngine.Random.Range(0, task.Numbers.Count);
+            var hiddenIndex = UnityEngine.Random.Range(0, task.Numbers.Count);
             var questionMarkResult = 0;
             for (var i = 0; i < task.Numbers.Count; i++)
             {
@@ -92,7 +92,7 @@ namespace Assets.Scripts.Highscore.MathTasks
                 }
                 if (task.Numbers.Count > i)
                 {
-                    if (numberCount == i)
+                    if (hiddenIndex == i)
                     {
                         numbersBeginning += "?" + "\n";
                         questionMarkResult = task.Numbers[i];
