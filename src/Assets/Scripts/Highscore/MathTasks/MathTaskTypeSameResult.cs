@@ -261,8 +261,8 @@ namespace Assets.Scripts.Highscore.MathTasks {
                     if(index == 0) {
                         randomOperator = "+";
                     } else {
-                        var index2 = UnityEngine.Random.Range(0, operators.Count);
-                        randomOperator = operators[index2];
+                        var operatorIndex = UnityEngine.Random.Range(0, operators.Count);
+                        randomOperator = operators[operatorIndex];
                     }
 
                     number = GenerateRandomNumber();
