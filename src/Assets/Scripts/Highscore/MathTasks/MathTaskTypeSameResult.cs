@@ -286,19 +286,19 @@ namespace Assets.Scripts.Highscore.MathTasks {
         private string SameResultGenerationMultiplication(MathTask task) {
             string toReturn = string.Empty;
             int maxMultiCounter = 0;
-            int number = 10;
+            int maxFactor = 10;
             // Caps each factor by difficulty: 10 for Easy and Medium, 15 for Hard, 20 for
             // VeryHard.
             switch (LevelDifficultLevel) {
                 case LevelController.DifficultLevel.Easy:
                 case LevelController.DifficultLevel.Medium:
-                    number = 10;
+                    maxFactor = 10;
                     break;
                 case LevelController.DifficultLevel.Hard:
-                    number = 15;
+                    maxFactor = 15;
                     break;
                 case LevelController.DifficultLevel.VeryHard:
-                    number = 20;
+                    maxFactor = 20;
                     break;
             }
 
@@ -311,7 +311,7 @@ namespace Assets.Scripts.Highscore.MathTasks {
             foreach (var divisor in divisors) {
                 key = task.Result / divisor;
 
-                if (divisor > number || key > number) continue;
+                if (divisor > maxFactor || key > maxFactor) continue;
                 multiplicators.Add(key, divisor);
             }
             // With more than two pairs, removes the key matching the correct task's own factor
