@@ -285,7 +285,6 @@ namespace Assets.Scripts.Highscore.MathTasks {
 
         private string SameResultGenerationMultiplication(MathTask task) {
             string toReturn = string.Empty;
-            int maxMultiCounter = 0;
             int maxFactor = 10;
             // Caps each factor by difficulty: 10 for Easy and Medium, 15 for Hard, 20 for
             // VeryHard.
