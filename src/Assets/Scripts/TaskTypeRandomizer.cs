@@ -42,8 +42,7 @@ namespace Assets.Scripts
             var probabilityOfOperator = 100 / possibleOperators.Count; // equal sharing
             foreach (var possibleOperator in possibleOperators)
             {
-                var probability = probabilityOfOperator;
-                base.AddEntry(possibleOperator, probability);
+                base.AddEntry(possibleOperator, probabilityOfOperator);
             }
         }
     }
