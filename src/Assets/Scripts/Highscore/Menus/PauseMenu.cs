@@ -180,7 +180,7 @@ namespace Assets.Scripts.Highscore.Menus
 
         private void ShowAdvertisingBanner()
         {
-            _activeAdvertising = (GameObject)Instantiate(_advertising);
+            _activeAdvertising = Instantiate(_advertising);
             _activeAdvertising.transform.SetParent(gameObject.transform);
         }
 
