@@ -18,15 +18,15 @@ namespace Assets.Scripts.Highscore.Ads
         {
             Closed = true;
 #if UNITY_ANDROID
-            string appId = "YOUR_ANDROID_REWARDED_AD_UNIT_ID";
+            string adUnitId = "YOUR_ANDROID_REWARDED_AD_UNIT_ID";
 #elif UNITY_IPHONE
-      string appId = "YOUR_IOS_REWARDED_AD_UNIT_ID";
+      string adUnitId = "YOUR_IOS_REWARDED_AD_UNIT_ID";
 #else
-      string appId = "unexpected_platform";
+      string adUnitId = "unexpected_platform";
 #endif
             _video = RewardBasedVideoAd.Instance;
             var request = new AdRequest.Builder().Build();
-            _video.LoadAd(request, appId);
+            _video.LoadAd(request, adUnitId);
             _video.OnAdClosed -= VideoOnOnAdClosed;
             _video.OnAdClosed += VideoOnOnAdClosed;
             _video.OnAdLoaded -= VideoOnOnAdLoaded;
