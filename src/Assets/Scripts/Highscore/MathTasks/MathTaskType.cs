@@ -138,11 +138,11 @@ namespace Assets.Scripts.Highscore.MathTasks {
                 // Once the running value reaches 0, nothing more is added, so fewer than amount
                 // numbers may come back.
                 if (value != 0) {
-                    int temp = GenerateRandomNumber(1, value, value);
-                    if (temp == startResult) {
-                        temp--;
+                    int subtrahend = GenerateRandomNumber(1, value, value);
+                    if (subtrahend == startResult) {
+                        subtrahend--;
                     }
-                    numbers.Add(temp);
+                    numbers.Add(subtrahend);
                     // The running value is recomputed from the whole list, minuend first. For
                     // example, [12,5,3] gives 4.
                     value = numbers.Aggregate((a, b) => a - b);
@@ -171,17 +171,17 @@ namespace Assets.Scripts.Highscore.MathTasks {
             int tempMultiplier = 10;
 
             for (int i = 0; i < amount; i++) {
-                int temp = 0;
+                int factor = 0;
                 if (amount > 1 && i == 0) {
                     if (startResult != null) {
                         tempMultiplier = startResult.Value;
                     }
-                    temp = multiplier / tempMultiplier;
+                    factor = multiplier / tempMultiplier;
                 } else {
-                    temp = GenerateRandomNumberForMultiplication(value);
+                    factor = GenerateRandomNumberForMultiplication(value);
                 }
-                numbers.Add(temp);
-                value = temp * value;
+                numbers.Add(factor);
+                value = factor * value;
             }
             return numbers;
         }
@@ -196,20 +196,20 @@ namespace Assets.Scripts.Highscore.MathTasks {
             List<int> numbers = new List<int>();
 
             for (int i = 0; i < amount; i++) {
-                int temp = 1;
+                int divisor = 1;
 
                 if (amount > 1 && i == 0) {
                     if (i == 0) {
-                        PreferSmallDivisor(value, out temp);
+                        PreferSmallDivisor(value, out divisor);
                     } else {
-                        PreferBigDivisor(value, out temp);
+                        PreferBigDivisor(value, out divisor);
                     }
                 } else {
-                    GenerateDivisorByResult(value, out temp);
+                    GenerateDivisorByResult(value, out divisor);
                 }
 
-                value /= temp;
-                numbers.Add(temp);
+                value /= divisor;
+                numbers.Add(divisor);
             }
             return numbers;
         }
