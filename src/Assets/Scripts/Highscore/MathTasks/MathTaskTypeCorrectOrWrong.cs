@@ -95,7 +95,7 @@ namespace Assets.Scripts.Highscore.MathTasks {
         private int GenerateWrongResult(int correctResult, List<MathTask> ignoreMathTasks) {
             List<int> ignoreList = ignoreMathTasks.Select(ignoreTask => ignoreTask.Result).ToList();
 
-            int tempResult = 0;
+            int wrongResult = 0;
             // The spread grows with difficulty. For example, index 1 gives correctResult±10, and
             // the lower bound is clipped at 0.
             int multiplier = 5 * ((int)DifficultLevel + 1);
@@ -110,9 +110,9 @@ namespace Assets.Scripts.Highscore.MathTasks {
 
             do {
                 // The upper bound is exclusive, so correctResult+multiplier itself is never drawn.
-                tempResult = UnityEngine.Random.Range(minResult, maxResult);
-            } while (tempResult == correctResult || ignoreList.Contains(tempResult));
-            return tempResult;
+                wrongResult = UnityEngine.Random.Range(minResult, maxResult);
+            } while (wrongResult == correctResult || ignoreList.Contains(wrongResult));
+            return wrongResult;
         }
     }
 }
